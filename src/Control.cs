@@ -88,7 +88,7 @@ public class Control : MonoBehaviour
         result &= CheckReset();
         // Input is allowed only while the transition state is at or before ENTER_SET in the enum
         // order.
-        result &= TransitionScene.GetInstance().GetTransitionState() <= TransitionScene.TransitionSceneState.ENTER_SET ? true : false;
+        result &= TransitionScene.GetInstance().GetTransitionState() <= TransitionScene.TransitionState.ENTER_SET ? true : false;
         result &= !LevelManager.GetInstance().Get_isComplete();
         return result;
     }

@@ -155,7 +155,7 @@ public class LogPoint : MonoBehaviour
         ProCameraScript.followFunctionType followFunction = cameraScript.GetFollowFunctionType();
         switch (followFunction)
         {
-            case ProCameraScript.followFunctionType.NORMAL:
+            case ProCameraScript.followFunctionType.SINGLE:
                 cameraScript.AddCameraTarget(pri.gameObject);
                 break;
         }
@@ -168,9 +168,9 @@ public class LogPoint : MonoBehaviour
 
         if (_PRISONER)
         {
-            // A player in any state other than NORMAL is not reset, yet the camera below is still
-            // retargeted.
-            if (_PRISONER.GetCurrentState() != Prisoner.PrisonerState.NORMAL)
+            // A player in any state other than DIED (one that escaped, say) is not reset, yet the
+            // camera below is still retargeted.
+            if (_PRISONER.GetCurrentState() != StateManager.PrisonerStateEnum.DIED)
             {
                 return;
             }

@@ -141,7 +141,7 @@ public class StartDoor : MonoBehaviour
         ProCameraScript.followFunctionType followFunction = cameraScript.GetFollowFunctionType();
         switch (followFunction)
         {
-            case ProCameraScript.followFunctionType.NORMAL:
+            case ProCameraScript.followFunctionType.SINGLE:
                 cameraScript.AddCameraTarget(pri.gameObject);
                 break;
         }
@@ -155,7 +155,7 @@ public class StartDoor : MonoBehaviour
         // Unlike LogPoint, _prisoner is per door, so each door instantiates its own player once.
         if (_prisoner)
         {
-            if (_prisoner.GetCurrentState() != Prisoner.PrisonerState.NORMAL)
+            if (_prisoner.GetCurrentState() != StateManager.PrisonerStateEnum.DIED)
             {
                 return;
             }

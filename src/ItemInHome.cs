@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of the items in the hub room.
+/// </summary>
+public class ItemInHome : MonoBehaviour
+{
+}
