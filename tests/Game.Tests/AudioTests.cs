@@ -7,7 +7,7 @@ public class AudioTests : EngineTest
     [Fact]
     public void EventsPlayOnTheirSourcesAndVolumesSplit()
     {
-        AudioSystem audio = MakeAudioSystem();
+        AudioSystem audio = Scenes.Audio();
         GameObject box = new GameObject("Box");
 
         audio.Play(null, EventBase.EventType.BGM_S1);

@@ -1,0 +1,243 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Com.LuisPedroFonseca.ProCamera2D;
+
+/// <summary>
+/// Builds scene objects and prefabs from the game's own classes, the way a scene load would:
+/// objects that need fields before Awake are built inactive, filled, then activated. Art and clips
+/// are blank placeholders named for what they stand for.
+/// </summary>
+public static class Scenes
+{
+    public const int GroundLayer = 8;
+    public const int PlayerLayer = 9;
+
+    #region Basics
+
+    public static GameObject Inactive(string name, Transform parent = null)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    public static GameObject Child(string name, Transform parent)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    public static GameObject UIChild(string name, Transform parent)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    public static Sprite Art(string name)
+    {
+        return new Sprite { name = name };
+    }
+
+    public static T Set<T>(T target, string field, object value)
+    {
+        EngineHost.SetField(target, field, value);
+        return target;
+    }
+
+    /// <summary>A solid static block (ground or wall) on the ground layer.</summary>
+    public static GameObject Block(string name, Vector2 position, Vector2 size, Transform parent = null)
+    {
+        GameObject go = new GameObject(name);
+        go.layer = GroundLayer;
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.transform.position = position;
+        go.AddComponent<BoxCollider2D>().size = size;
+        return go;
+    }
+
+    #endregion
+
+    #region Managers
+
+    /// <summary>The AudioSystem with its AudioSource prefab and one named clip per sound.</summary>
+    public static AudioSystem Audio()
+    {
+        GameObject sourcePrefab = Inactive("AudioSource");
+        AudioSource source = sourcePrefab.AddComponent<AudioSource>();
+        EngineHost.MakePrefab(sourcePrefab);
+
+        GameObject go = Inactive("AudioSystem");
+        AudioSystem audio = go.AddComponent<AudioSystem>();
+        EngineHost.SetField(audio, "_audioSourcePrefab", source);
+        foreach (System.Reflection.FieldInfo clip in typeof(AudioSystem).GetFields())
+        {
+            if (clip.FieldType == typeof(AudioClip)) clip.SetValue(audio, new AudioClip { name = clip.Name });
+        }
+        go.SetActive(true);
+        return audio;
+    }
+
+    /// <summary>The HUD: level name text and the two death digits with their ten number sprites.</summary>
+    public static GameSceneUI Hud()
+    {
+        GameObject go = Inactive("GameSceneUI");
+        GameObject escapeInfo = UIChild("EscapeInfo", go.transform);
+        GameObject deathCount = UIChild("Death_Count", escapeInfo.transform);
+        UIChild("Death_A", deathCount.transform).AddComponent<Image>();
+        UIChild("Death_B", deathCount.transform).AddComponent<Image>();
+        Text levelName = UIChild("LevelName", go.transform).AddComponent<Text>();
+        GameSceneUI hud = go.AddComponent<GameSceneUI>();
+        Sprite[] digits = new Sprite[10];
+        for (int i = 0; i < 10; i++) digits[i] = Art("Number_" + i);
+        Set(hud, "_numSprites", digits);
+        Set(hud, "_lvlNameText", levelName);
+        go.SetActive(true);
+        return hud;
+    }
+
+    /// <summary>The pause menu prefab: continue, music and SFX sliders, mute and path toggles, return, marks.</summary>
+    public static PauseMenu PauseMenuPrefab()
+    {
+        GameObject go = Inactive("PauseMenu");
+        PauseMenu menu = go.AddComponent<PauseMenu>();
+        Set(menu, "_continueButton", UIChild("Continue", go.transform).AddComponent<Button>());
+        Set(menu, "_musicSlider", UIChild("Music", go.transform).AddComponent<Slider>());
+        Set(menu, "_sfxSlider", UIChild("SFX", go.transform).AddComponent<Slider>());
+        Set(menu, "_muteToggle", UIChild("Mute", go.transform).AddComponent<Toggle>());
+        Set(menu, "_showPathToggle", UIChild("ShowPath", go.transform).AddComponent<Toggle>());
+        Set(menu, "_returnButton", UIChild("Return", go.transform).AddComponent<Button>());
+        foreach (string mark in new[] { "bgm", "sfx", "mute", "path" })
+        {
+            Set(menu, "_" + mark + "Mark", UIChild(mark + "Mark", go.transform).AddComponent<Image>());
+            Set(menu, "_" + mark + "Normal", Art(mark + "Normal"));
+            Set(menu, "_" + mark + "Select", Art(mark + "Select"));
+        }
+        EngineHost.MakePrefab(go);
+        return menu;
+    }
+
+    /// <summary>
+    /// What every scene holds: the "Scene" root, an AudioListener, the HUD, the level manager, the
+    /// time manager and the game manager with its pause menu; the AudioSystem and TransitionScene
+    /// are made once and kept across scenes.
+    /// </summary>
+    public static void Managers()
+    {
+        new GameObject("Scene");
+        new GameObject("AudioListener").AddComponent<AudioListener>();
+        if (!AudioSystem.GetInstance()) Audio();
+        if (!TransitionScene.GetInstance()) new GameObject("TransitionScene").AddComponent<TransitionScene>();
+        Hud();
+        Camera();
+        new GameObject("LevelManager").AddComponent<LevelManager>();
+        new GameObject("TimeManager").AddComponent<TimeManager>();
+        GameObject gameManager = Inactive("GameManager");
+        Set(gameManager.AddComponent<GameManager>(), "_pauseMenuPrefab", PauseMenuPrefab());
+        gameManager.SetActive(true);
+    }
+
+    /// <summary>The ProCamera2D camera with the game's ProCameraScript following one prisoner.</summary>
+    public static ProCameraScript Camera()
+    {
+        GameObject go = Inactive("Main Camera");
+        go.transform.position = new Vector3(0, 0, -10);
+        go.AddComponent<ProCamera2D>();
+        GameObject triggerZoom = Inactive("TriggerZoom");
+        triggerZoom.AddComponent<ProCamera2DTriggerZoom>();
+        EngineHost.MakePrefab(triggerZoom);
+        ProCameraScript script = go.AddComponent<ProCameraScript>();
+        Set(script, "_followFunctionType", ProCameraScript.followFunctionType.SINGLE);
+        Set(script, "_proCamera2DTriggerZoomPrefab", triggerZoom);
+        go.SetActive(true);
+        return script;
+    }
+
+    #endregion
+
+    #region Prisoner
+
+    /// <summary>The corpse prefab: a body with a box collider, a sprite child and its PMSetting.</summary>
+    public static Corpse CorpsePrefab()
+    {
+        GameObject go = Inactive("Corpse");
+        go.tag = "Corpse";
+        Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.3f);
+        SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
+        PMSetting setting = go.AddComponent<PMSetting>();
+        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low"));
+        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High"));
+        Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
+        Corpse corpse = go.AddComponent<Corpse>();
+        corpse.rigidbody2D = body;
+        corpse.spriteRenderer = sprite;
+        Set(corpse, "_pMSetting", setting);
+        EngineHost.MakePrefab(go);
+        return corpse;
+    }
+
+    /// <summary>
+    /// A prisoner prefab of the given kind with its control: body, collider, "Body" child, sprite,
+    /// animator, oxygen bar, friction manager, moving path, time log and the full idle list.
+    /// </summary>
+    public static TPrisoner PrisonerPrefab<TPrisoner, TControl>(Corpse corpsePrefab)
+        where TPrisoner : Prisoner where TControl : Control
+    {
+        GameObject go = Inactive("Prisoner");
+        go.tag = "Player";
+        go.layer = PlayerLayer;
+        Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+        BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(0.6f, 0.8f);
+        GameObject bodyChild = Child("Body", go.transform);
+        BoxCollider2D bodyShape = bodyChild.AddComponent<BoxCollider2D>();
+        bodyShape.size = new Vector2(0.6f, 0.8f);
+        bodyShape.enabled = false;
+        SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
+        GameObject oxygenBar = Child("OxygenBar", go.transform);
+        GameObject path = Child("MovingPath", go.transform);
+        path.AddComponent<LineRenderer>();
+        PrisonerMovingPath movingPath = path.AddComponent<PrisonerMovingPath>();
+
+        PrisonerFrictionManager friction = go.AddComponent<PrisonerFrictionManager>();
+        Set(friction, "_airMaterial", new PhysicsMaterial2D("Air"));
+        Set(friction, "_groundMaterial", new PhysicsMaterial2D("Ground"));
+        PrisonerTimeLog timeLog = go.AddComponent<PrisonerTimeLog>();
+        Animator animator = go.AddComponent<Animator>();
+        TPrisoner pri = go.AddComponent<TPrisoner>();
+        pri.rigidbody2D = body;
+        pri.collider2D = box;
+        pri.animator = animator;
+        pri.spriteRenderer = sprite;
+        pri.oxygenBar = oxygenBar;
+        pri.frictionManager = friction;
+        Set(pri, "_movingPath", movingPath);
+        Set(pri, "_timeLog", timeLog);
+        Set(pri, "_whatIsGround", (LayerMask)(1 << GroundLayer));
+        Set(pri, "_corpsePrefab", corpsePrefab);
+        Set(pri, "_idleAnimationList", new List<string> { "DAMP", "BLINK", "EAT", "SHIVER", "LOOK" });
+        pri.control = go.AddComponent<TControl>();
+        EngineHost.MakePrefab(go);
+        return pri;
+    }
+
+    /// <summary>The level's start door holding the prisoner prefab; it spawns the player when entered.</summary>
+    public static StartDoor Door(Vector2 position, Prisoner prisonerPrefab)
+    {
+        GameObject go = Inactive("StartDoor");
+        go.transform.position = position;
+        StartDoor door = go.AddComponent<StartDoor>();
+        door.animator = go.AddComponent<Animator>();
+        door.spriteRenderer = go.AddComponent<SpriteRenderer>();
+        Set(door, "_normalPlayer", prisonerPrefab);
+        Set(door, "_timeLog", go.AddComponent<StartDoorTimeLog>());
+        go.SetActive(true);
+        return door;
+    }
+
+    #endregion
+}
