@@ -105,10 +105,10 @@ public static class Scenes
         GameObject go = Inactive("PauseMenu");
         PauseMenu menu = go.AddComponent<PauseMenu>();
         Set(menu, "_continueButton", UIChild("Continue", go.transform).AddComponent<Button>());
-        Set(menu, "_musicSlider", UIChild("Music", go.transform).AddComponent<Slider>());
-        Set(menu, "_sfxSlider", UIChild("SFX", go.transform).AddComponent<Slider>());
-        Set(menu, "_muteToggle", UIChild("Mute", go.transform).AddComponent<Toggle>());
-        Set(menu, "_showPathToggle", UIChild("ShowPath", go.transform).AddComponent<Toggle>());
+        Set(menu, "_musicSlider", UIChild("BGM_Slider", go.transform).AddComponent<Slider>());
+        Set(menu, "_sfxSlider", UIChild("SFX_Slider", go.transform).AddComponent<Slider>());
+        Set(menu, "_muteToggle", UIChild("Mute_Toggle", go.transform).AddComponent<Toggle>());
+        Set(menu, "_showPathToggle", UIChild("Path_Toggle", go.transform).AddComponent<Toggle>());
         Set(menu, "_returnButton", UIChild("Return", go.transform).AddComponent<Button>());
         foreach (string mark in new[] { "bgm", "sfx", "mute", "path" })
         {
@@ -235,6 +235,175 @@ public static class Scenes
         door.spriteRenderer = go.AddComponent<SpriteRenderer>();
         Set(door, "_normalPlayer", prisonerPrefab);
         Set(door, "_timeLog", go.AddComponent<StartDoorTimeLog>());
+        go.SetActive(true);
+        return door;
+    }
+
+    /// <summary>
+    /// The hub's prisoner (Prisoner_LvRoom with Control_LvRoom), placed in the scene rather than
+    /// spawned by a door: the notebook girl and the followers look for it as they wake.
+    /// </summary>
+    public static Prisoner_LvRoom HubPrisoner(Vector2 position)
+    {
+        return Object.Instantiate(PrisonerPrefab<Prisoner_LvRoom, Control_LvRoom>(CorpsePrefab()), position, Quaternion.identity);
+    }
+
+    #endregion
+
+    #region Narration and boxes
+
+    /// <summary>
+    /// The narration: a NarratorSystem reading the active level's XML and its TypewriterText box
+    /// (a Text and a picture Image), each with its time log. Build it after Managers() and before
+    /// anything that subscribes to the narrator (DestroyBox).
+    /// </summary>
+    public static TypewriterText Narrator()
+    {
+        GameObject system = Inactive("NarratorSystem");
+        NarratorSystem narrator = system.AddComponent<NarratorSystem>();
+        Set(narrator, "_timeLog", system.AddComponent<NarratorSystemTimeLog>());
+        system.SetActive(true);
+
+        GameObject go = new GameObject("TypewriterText", typeof(RectTransform));
+        go.SetActive(false);
+        TypewriterText typewriter = go.AddComponent<TypewriterText>();
+        typewriter.text = UIChild("Text", go.transform).AddComponent<Text>();
+        typewriter.picture = UIChild("Picture", go.transform).AddComponent<Image>();
+        Set(typewriter, "nullSprite", Art("NullPicture"));
+        Set(typewriter, "_timeLog", go.AddComponent<TypewriterTextTimeLog>());
+        go.SetActive(true);
+        return typewriter;
+    }
+
+    /// <summary>A debris prefab: a BoxPiece root with one piece (body, sprite, time log; no collider).</summary>
+    public static BoxPiece BoxDebrisPrefab()
+    {
+        GameObject go = Inactive("BoxPieces");
+        GameObject piece = Child("Piece", go.transform);
+        Rigidbody2D body = piece.AddComponent<Rigidbody2D>();
+        SpriteRenderer sprite = piece.AddComponent<SpriteRenderer>();
+        sprite.sprite = Art("BoxPiece");
+        SmallBoxPiece small = piece.AddComponent<SmallBoxPiece>();
+        small.rigidbody2D = body;
+        small.spriteRenderer = sprite;
+        Set(small, "_timeLog", piece.AddComponent<BoxPieceTimeLog>());
+        BoxPiece pieces = go.AddComponent<BoxPiece>();
+        EngineHost.MakePrefab(go);
+        return pieces;
+    }
+
+    /// <summary>
+    /// A breakable box: body, 0.64 collider, sprite child, PMSetting, animator and BoxTimeLog,
+    /// breaking into the given debris. Needs the AudioSystem and the NarratorSystem in the scene.
+    /// </summary>
+    public static DestroyBox DestroyBoxAt(Vector2 position, BoxPiece debrisPrefab)
+    {
+        GameObject go = Inactive("DestroyBox");
+        go.transform.position = position;
+        Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.64f, 0.64f);
+        SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
+        PMSetting setting = go.AddComponent<PMSetting>();
+        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low"));
+        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High"));
+        Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
+        BoxTimeLog timeLog = go.AddComponent<BoxTimeLog>();
+        DestroyBox box = go.AddComponent<DestroyBox>();
+        box.spriteRenderer = sprite;
+        box.rigidbody2D = body;
+        box.animator = go.AddComponent<Animator>();
+        Set(box, "_pMSetting", setting);
+        Set(box, "_timeLog", timeLog);
+        Set(box, "_smallBlockPrefab", debrisPrefab);
+        go.SetActive(true);
+        return box;
+    }
+
+    #endregion
+
+    #region Level flow
+
+    /// <summary>
+    /// The loading journal, kept across scenes under the TransitionScene: an animator, the photo,
+    /// three sections of photos (index 0 is never shown) and their left and right bookmarks.
+    /// </summary>
+    public static LoadingUI LoadingScreen()
+    {
+        GameObject go = Inactive("LoadingUI", TransitionScene.GetInstance().transform);
+        go.AddComponent<Animator>();
+        LoadingUI loading = go.AddComponent<LoadingUI>();
+        Set(loading, "_background", UIChild("Background", go.transform).AddComponent<Image>());
+        Set(loading, "_photoImage", UIChild("Photo", go.transform).AddComponent<Image>());
+        foreach (string part in new[] { "Partner", "Creature", "Collection" })
+        {
+            string field = part.ToLower();
+            Set(loading, "_" + field + "BookmarkL", UIChild(part + "BookmarkL", go.transform).AddComponent<Image>());
+            Set(loading, "_" + field + "BookmarkR", UIChild(part + "BookmarkR", go.transform).AddComponent<Image>());
+            Set(loading, "_normal" + part + "Bookmark", Art(part + "Bookmark"));
+            Set(loading, "_select" + part + "Bookmark", Art(part + "BookmarkSelect"));
+            List<Sprite> photos = new List<Sprite>();
+            for (int i = 0; i < 3; i++) photos.Add(Art(part + "Photo_" + i));
+            Set(loading, "_" + field + "PhotoList", photos);
+        }
+        go.SetActive(true);
+        return loading;
+    }
+
+    /// <summary>The hub's level pad: a panel with the level picture, lock and pass marks, extra sprite and intro.</summary>
+    public static DisplayPad Pad()
+    {
+        GameObject go = Inactive("DisplayPad");
+        GameObject panel = UIChild("Pad", go.transform);
+        DisplayPad pad = go.AddComponent<DisplayPad>();
+        Set(pad, "_pad", panel);
+        Set(pad, "_levelImage", UIChild("LevelImage", panel.transform).AddComponent<Image>());
+        Set(pad, "_lockMark", UIChild("LockMark", panel.transform).AddComponent<Image>());
+        Set(pad, "_passMark", UIChild("PassMark", panel.transform).AddComponent<Image>());
+        Set(pad, "_extraImage", UIChild("ExtraImage", panel.transform).AddComponent<Image>());
+        Set(pad, "_introText", UIChild("Intro", panel.transform).AddComponent<Text>());
+        go.SetActive(true);
+        return pad;
+    }
+
+    /// <summary>
+    /// A hub chapter door (2 × 2 trigger, tip, one picture and a done / not-done extra sprite per
+    /// level; S1's basket joint, S2's animator). The Control_LvRoom and the pad must be in the scene.
+    /// </summary>
+    public static TDoor HubDoor<TDoor>(Vector2 position, int levels) where TDoor : LevelDoor
+    {
+        GameObject go = Inactive(typeof(TDoor).Name);
+        go.transform.position = position;
+        BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
+        trigger.size = new Vector2(2, 2);
+        trigger.isTrigger = true;
+        GameObject tip = Child("Tip", go.transform);
+        TDoor door = go.AddComponent<TDoor>();
+        List<Sprite> pictures = new List<Sprite>(), done = new List<Sprite>(), notDone = new List<Sprite>();
+        for (int i = 1; i <= levels; i++)
+        {
+            pictures.Add(Art("Level_" + i));
+            done.Add(Art("ExtraDone_" + i));
+            notDone.Add(Art("ExtraNotDone_" + i));
+        }
+        Set(door, "_tipObject", tip);
+        Set(door, "_displaySprite", pictures);
+        Set(door, "_doneExtraSpriteList", done);
+        Set(door, "_notDoneExtraSpriteList", notDone);
+        if (door is LevelDoor_S1) Set(door, "_joint", go.AddComponent<DistanceJoint2D>());
+        if (door is LevelDoor_S2) Set(door, "_animator", go.AddComponent<Animator>());
+        go.SetActive(true);
+        return door;
+    }
+
+    /// <summary>The level's escape door: a 1 × 2 trigger that the player walks into.</summary>
+    public static EscapeDoor ExitDoor(Vector2 position)
+    {
+        GameObject go = Inactive("EscapeDoor");
+        go.transform.position = position;
+        BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
+        trigger.size = new Vector2(1, 2);
+        trigger.isTrigger = true;
+        EscapeDoor door = go.AddComponent<EscapeDoor>();
         go.SetActive(true);
         return door;
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Time log of one debris piece: its transform, destroy timer, whether its sprite shows and its
-/// body type.
+/// body type. Loaded back past its spawn it is spent: hidden and static.
 /// </summary>
 public class BoxPieceTimeLog : TransformTimeLog
 {
@@ -47,6 +47,10 @@ public class BoxPieceTimeLog : TransformTimeLog
     {
         if (!base.LoadTime())
         {
+            // Loaded back past its spawn, when the box was still whole: hidden and held static like
+            // a spent piece, so it neither shows over the box nor falls again when play resumes
+            _smallBoxPiece.spriteRenderer.enabled = false;
+            _tempBodyType = RigidbodyType2D.Static;
             return false;
         }
 

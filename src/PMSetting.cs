@@ -23,6 +23,7 @@ public class PMSetting : MonoBehaviour
     private LayerMask _whatIsGround;
 
     private const float RAYCAST_DISTANCE = 0.05f;
+    private const float RAYCAST_SKIN = 0.01f;
 
     private Rigidbody2D _rigidbody2D;
     private Collider2D _collider2D;
@@ -53,12 +54,13 @@ public class PMSetting : MonoBehaviour
     }
 
     /// <summary>
-    /// Casts down from the bottom centre of the collider.
+    /// Casts down from just under the bottom centre of the collider: boxes and corpses may be on a
+    /// ground layer themselves, and a ray starting on their own edge would hit them.
     /// </summary>
     private bool CheckGrounded()
     {
         Bounds bounds = _collider2D.bounds;
-        Vector2 origin = new Vector2(bounds.center.x, bounds.min.y);
+        Vector2 origin = new Vector2(bounds.center.x, bounds.min.y - RAYCAST_SKIN);
         return Physics2D.Raycast(origin, Vector2.down, RAYCAST_DISTANCE, _whatIsGround);
     }
 
