@@ -409,4 +409,180 @@ public static class Scenes
     }
 
     #endregion
+
+    #region Identity and the start's scenes
+
+    /// <summary>A spear's deadly tip: a trigger of the given size that kills the player touching it.</summary>
+    public static SpearTop SpearTopAt(Vector2 position, Vector2 size)
+    {
+        GameObject go = Inactive("SpearTop");
+        go.transform.position = position;
+        BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
+        trigger.size = size;
+        trigger.isTrigger = true;
+        SpearTop top = go.AddComponent<SpearTop>();
+        go.SetActive(true);
+        return top;
+    }
+
+    /// <summary>
+    /// The ID card stack (a TargetPosition, front cards with Name, Charge and Photo, back cards with
+    /// Text and Image, one back per text given), its flip button and RandomInformation with three
+    /// photos.
+    /// </summary>
+    public static PrisonerIDCard IdCard(params string[] backs)
+    {
+        GameObject front = new GameObject("CardFront", typeof(RectTransform));
+        front.SetActive(false);
+        UIChild("Name", front.transform).AddComponent<Text>();
+        UIChild("Charge", front.transform).AddComponent<Text>();
+        UIChild("Photo", front.transform).AddComponent<Image>();
+        EngineHost.MakePrefab(front);
+        GameObject back = new GameObject("CardBack", typeof(RectTransform));
+        back.SetActive(false);
+        UIChild("Text", back.transform).AddComponent<Text>();
+        UIChild("Image", back.transform).AddComponent<Image>();
+        EngineHost.MakePrefab(back);
+
+        GameObject go = new GameObject("PrisonerIDCard", typeof(RectTransform));
+        go.SetActive(false);
+        UIChild("TargetPosition", go.transform);
+        PrisonerIDCard card = go.AddComponent<PrisonerIDCard>();
+        Set(card, "_cardBackTextContent", backs);
+        Set(card, "_cardBackImageContent", new Sprite[0]);
+        Set(card, "_xOff", new Vector2(-10, 10));
+        Set(card, "_yOff", new Vector2(-10, 10));
+        Set(card, "_rotationOff", new Vector2(-5, 5));
+        Set(card, "_backPositionOff", new Vector3(0, -20, 0));
+        Set(card, "_cardFrontPrefab", front);
+        Set(card, "_cardBackPrefab", back);
+        go.SetActive(true);
+        GameObject button = UIChild("CardButton", go.transform);
+        button.AddComponent<Button>();
+        button.AddComponent<PrisonerIDCardButton>();
+
+        GameObject info = Inactive("RandomInformation");
+        Set(info.AddComponent<RandomInformation>(), "_photosBase", new[] { Art("Photo_0"), Art("Photo_1"), Art("Photo_2") });
+        info.SetActive(true);
+        return card;
+    }
+
+    /// <summary>
+    /// The hub "MainMenu": floor and walls, the hub prisoner at x -4, the chapter-1 door (three
+    /// levels) at x 2 with its pad, and the loading journal under the TransitionScene.
+    /// </summary>
+    public static void MainMenu()
+    {
+        Managers();
+        if (!LoadingUI.instance) LoadingScreen();
+        Block("Floor", new Vector2(0, -1), new Vector2(30, 1));
+        Block("WallLeft", new Vector2(-8, 3), new Vector2(1, 8));
+        Block("WallRight", new Vector2(8, 3), new Vector2(1, 8));
+        Prisoner_LvRoom prisoner = HubPrisoner(new Vector2(-4, 0));
+        ProCamera2D.Instance.AddCameraTarget(prisoner.transform);
+        Pad();
+        HubDoor<LevelDoor_S1>(new Vector2(2, 0.5f), 3);
+    }
+
+    /// <summary>
+    /// The level "S1-1", left to right: wall, a breakable box at x -10, the start door at x -7, a
+    /// spear tip at x -1, the escape door at x 6, wall; the narration and the ID cards.
+    /// </summary>
+    public static void Level()
+    {
+        Managers();
+        Block("Floor", new Vector2(0, -1), new Vector2(30, 1));
+        Block("WallLeft", new Vector2(-12, 3), new Vector2(1, 8));
+        Block("WallRight", new Vector2(12, 3), new Vector2(1, 8));
+        Narrator();
+        IdCard("Hold Space to turn time back.", "A body is a step.", "The spears want one of you.");
+        DestroyBoxAt(new Vector2(-10, -0.18f), BoxDebrisPrefab());
+        SpearTopAt(new Vector2(-1, -0.2f), new Vector2(0.4f, 0.6f));
+        ExitDoor(new Vector2(6, 0.5f));
+        Prisoner prisoner = PrisonerPrefab<Prisoner, Control>(CorpsePrefab());
+        PrisonerSkinManager skins = prisoner.spriteRenderer.gameObject.AddComponent<PrisonerSkinManager>();
+        Set(skins, "_skinList", new List<Sprite> { Art("Skin_0"), Art("Skin_1") });
+        prisoner.prisonerSkinManager = skins;
+        Door(new Vector2(-7, 0.5f), prisoner);
+    }
+
+    #endregion
+
+    #region Box kinds and prologue checkpoints
+
+    /// <summary>
+    /// A debris prefab whose pieces sit at the given offsets from its centre, so a break pushes
+    /// them apart; each piece hides destroyDelay seconds after the break.
+    /// </summary>
+    public static BoxPiece BoxDebrisPrefab(float destroyDelay, params Vector2[] pieceOffsets)
+    {
+        GameObject go = Inactive("BoxPieces");
+        for (int i = 0; i < pieceOffsets.Length; i++)
+        {
+            GameObject piece = Child("Piece_" + i, go.transform);
+            piece.transform.localPosition = pieceOffsets[i];
+            Rigidbody2D body = piece.AddComponent<Rigidbody2D>();
+            SpriteRenderer sprite = piece.AddComponent<SpriteRenderer>();
+            sprite.sprite = Art("BoxPiece");
+            SmallBoxPiece small = piece.AddComponent<SmallBoxPiece>();
+            small.rigidbody2D = body;
+            small.spriteRenderer = sprite;
+            Set(small, "_timeLog", piece.AddComponent<BoxPieceTimeLog>());
+        }
+        BoxPiece pieces = go.AddComponent<BoxPiece>();
+        Set(pieces, "_destroyDelay", destroyDelay);
+        EngineHost.MakePrefab(go);
+        return pieces;
+    }
+
+    /// <summary>
+    /// A breakable box of any kind (DestroyIceBox, AutoDestroyBox, InflammableBox…) on the ground
+    /// layer: body, 0.64 collider, sprite child, PMSetting, animator and BoxTimeLog, no debris.
+    /// Needs the AudioSystem and the NarratorSystem in the scene.
+    /// </summary>
+    public static TBox BreakableBox<TBox>(Vector2 position) where TBox : DestroyBox
+    {
+        GameObject go = Inactive(typeof(TBox).Name);
+        go.layer = GroundLayer;
+        go.transform.position = position;
+        Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+        go.AddComponent<BoxCollider2D>().size = new Vector2(0.64f, 0.64f);
+        SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
+        PMSetting setting = go.AddComponent<PMSetting>();
+        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low"));
+        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High"));
+        Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
+        BoxTimeLog timeLog = go.AddComponent<BoxTimeLog>();
+        TBox box = go.AddComponent<TBox>();
+        box.spriteRenderer = sprite;
+        box.rigidbody2D = body;
+        box.animator = go.AddComponent<Animator>();
+        Set(box, "_pMSetting", setting);
+        Set(box, "_timeLog", timeLog);
+        go.SetActive(true);
+        return box;
+    }
+
+    /// <summary>
+    /// A prologue checkpoint: a 1 × 2 trigger with its animator, spawning the given prisoner; the
+    /// last one plays its end animation on its own animator.
+    /// </summary>
+    public static LogPoint LogPointAt(Vector2 position, Prisoner_Prologue prisonerPrefab, bool first, bool last)
+    {
+        GameObject go = Inactive(last ? "LastLogPoint" : "LogPoint");
+        go.transform.position = position;
+        BoxCollider2D trigger = go.AddComponent<BoxCollider2D>();
+        trigger.size = new Vector2(1, 2);
+        trigger.isTrigger = true;
+        Animator animator = go.AddComponent<Animator>();
+        LogPoint point = go.AddComponent<LogPoint>();
+        Set(point, "_isFirstLogPoint", first);
+        Set(point, "_isLastLogPoint", last);
+        Set(point, "_prisonerPrefab", prisonerPrefab);
+        if (last) Set(point, "_endPrologueAnimator", animator);
+        go.SetActive(true);
+        return point;
+    }
+
+    #endregion
 }

@@ -135,6 +135,13 @@ public class TransitionScene : MonoBehaviour
     /*************************************Public*************************************/
     public void LoadScene(string sceneName, bool skipLoadingUI)
     {
+        // A load under way is not started again: the chapter-1 basket keeps asking every few
+        // seconds, and showing the journal again would restart its intro before the key enters.
+        if (_transitionState == TransitionState.LOADING)
+        {
+            return;
+        }
+
         _nextSceneName = sceneName;
         SwitchState(TransitionState.LOADING);
 

@@ -2,37 +2,27 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
-/// <summary>Job 8: rewinding time.</summary>
+/// <summary>Job 8: rewinding time (TimeManager, the time logs, Control's Space, IceSpike).</summary>
 public class RewindTests : EngineTest
 {
-    readonly ITestOutputHelper _out;
-    public RewindTests(ITestOutputHelper o) { _out = o; }
-
-    static string Pieces()
-    {
-        string r = "";
-        foreach (SmallBoxPiece p in Object.FindObjectsOfType<SmallBoxPiece>()) r += $"[{p.spriteRenderer.enabled} {p.rigidbody2D.bodyType} {p.transform.position}]";
-        return r + (Object.FindObjectOfType<PauseMenu>() ? " PAUSE" : "");
-    }
-
-    [Fact]
-    public void Explore()
+    /// <summary>Level S1-1 with its narration, a breakable box, an ice spike and its trigger, and a prisoner on the floor.</summary>
+    static TypewriterText Level(out DestroyBox box, out IceSpike spike)
     {
         SceneManager.LoadScene("S1-1");
         Scenes.Managers();
         TypewriterText typewriter = Scenes.Narrator();
         Scenes.Block("Floor", new Vector2(0, -1), new Vector2(40, 1));
-        DestroyBox box = Scenes.DestroyBoxAt(new Vector2(2.5f, -0.18f), Scenes.BoxDebrisPrefab());
+        box = Scenes.DestroyBoxAt(new Vector2(2.5f, -0.18f), Scenes.BoxDebrisPrefab());
         Scenes.Set(box, "_destroyTime", 0.5f);
-        GameObject spikeGo = Scenes.Inactive("IceSpike");
-        spikeGo.transform.position = new Vector2(-3, 3);
-        spikeGo.AddComponent<Rigidbody2D>();
-        spikeGo.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 1f);
-        Scenes.Child("SpearBack", spikeGo.transform).transform.localPosition = new Vector2(0, 0.5f);
-        IceSpike spike = spikeGo.AddComponent<IceSpike>();
-        spikeGo.SetActive(true);
+
+        GameObject spikeObject = Scenes.Inactive("IceSpike");
+        spikeObject.transform.position = new Vector2(-3, 3);
+        spikeObject.AddComponent<Rigidbody2D>();
+        spikeObject.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 1f);
+        Scenes.Child("SpearBack", spikeObject.transform).transform.localPosition = new Vector2(0, 0.5f);
+        spike = spikeObject.AddComponent<IceSpike>();
+        spikeObject.SetActive(true);
         GameObject trigger = Scenes.Inactive("IceSpikeTrigger");
         trigger.transform.position = new Vector2(1, 0);
         BoxCollider2D zone = trigger.AddComponent<BoxCollider2D>();
@@ -40,33 +30,98 @@ public class RewindTests : EngineTest
         zone.size = new Vector2(0.4f, 3);
         Scenes.Set(trigger.AddComponent<IceSpikeTrigger>(), "_iceSpike", spike);
         trigger.SetActive(true);
+
         Scenes.Door(new Vector2(0, 0.5f), Scenes.PrisonerPrefab<Prisoner, Control>(Scenes.CorpsePrefab()));
         EngineHost.Step(60);
+        return typewriter;
+    }
+
+    [Fact]
+    public void SpaceHeldStepsEverythingBackAndReleasePlaysOnFromThere()
+    {
+        TypewriterText typewriter = Level(out DestroyBox box, out IceSpike spike);
         Prisoner pri = Object.FindObjectOfType<Prisoner>();
-        _out.WriteLine($"start {pri.transform.position} text '{typewriter.text.text}' box {box.transform.position}");
+        Transform audio = AudioSystem.GetInstance().transform;
+        AudioSource bgm = audio.Find("BGM").GetComponent<AudioSource>();
+        Vector3 hanging = spike.transform.position;
+
+        // Walk right through the spike's trigger, into the box until it breaks, and on
         EngineHost.SetAxis("Horizontal", 1);
-        var xs = new List<float>();
+        var walked = new List<Vector3>();
         for (int i = 0; i < 100; i++)
         {
             EngineHost.Step();
-            xs.Add(pri.transform.position.x);
-            _out.WriteLine($"{i} {pri.transform.position.x:F4} {pri.transform.position.y:F4} spike {spike.rigidbody2D.bodyType} {spike.transform.position.y:F3} box {box.isStartDestroy} {box.isDestroyed} '{typewriter.text.text}'");
+            walked.Add(pri.transform.position);
         }
+        string typed = typewriter.text.text;
+        SmallBoxPiece debris = Object.FindObjectOfType<SmallBoxPiece>();
+        Assert.True(box.isDestroyed && debris.spriteRenderer.enabled);
+        Assert.Equal(RigidbodyType2D.Dynamic, spike.rigidbody2D.bodyType);
+        Assert.True(spike.transform.position.y < hanging.y - 2);
+
+        // Space held, with the axis, Jump and Pause held too: one recorded step back per fixed step
         EngineHost.PressKey(KeyCode.Space);
         EngineHost.PressButton("Jump");
         EngineHost.PressButton("Pause");
-        for (int i = 0; i < 100; i++)
+        EngineHost.Step(2);
+        Assert.Equal(walked[99], pri.transform.position);
+        Assert.Equal("TIME_LEAP", audio.Find("UI_Audio").GetComponent<AudioSource>().clip.name);
+        Assert.Equal(-2f, bgm.pitch);
+        Assert.Equal(typewriter.Get_loadColor(), typewriter.text.color);
+        for (int k = 98; k >= 1; k--)
         {
             EngineHost.Step();
-            _out.WriteLine($"L{i} {pri.transform.position.x:F4} {pri.transform.position.y:F4} idx {xs.FindLastIndex(x => Mathf.Abs(x - pri.transform.position.x) < 1e-4f)} spike {spike.rigidbody2D.bodyType} {spike.transform.position.y:F3} box {box.isStartDestroy} {box.isDestroyed} {box.spriteRenderer.gameObject.activeSelf} '{typewriter.text.text}' {typewriter.text.color} {Pieces()}");
+            Assert.Equal(walked[k], pri.transform.position);
         }
+        Assert.Null(Object.FindObjectOfType<PauseMenu>());
+        Assert.True(!box.isDestroyed && box.spriteRenderer.gameObject.activeSelf && box.collider2D.enabled);
+        Assert.True(Playing(box.gameObject, EventBase.EventType.BOX_RESET));
+        Assert.False(debris.spriteRenderer.enabled);
+        Assert.Equal(hanging, spike.transform.position);
+        Assert.True(typewriter.text.text.Length < typed.Length && typed.StartsWith(typewriter.text.text));
+
+        // Released: music, colour and bodies come back, and the walk goes on from the rewound place
         EngineHost.ReleaseKey(KeyCode.Space);
         EngineHost.ReleaseButton("Jump");
         EngineHost.ReleaseButton("Pause");
-        for (int i = 0; i < 10; i++)
+        Vector3 rewound = pri.transform.position;
+        EngineHost.Step(2);
+        Assert.Equal(1f, bgm.pitch);
+        Assert.Equal(typewriter.Get_normalColor(), typewriter.text.color);
+        Assert.Equal(RigidbodyType2D.Static, spike.rigidbody2D.bodyType);
+        Assert.Equal(RigidbodyType2D.Static, debris.rigidbody2D.bodyType);
+        EngineHost.Step(3);
+        Assert.Equal(hanging, spike.transform.position);
+        Assert.False(debris.spriteRenderer.enabled);
+        Assert.InRange(pri.transform.position.x, rewound.x + 0.1f, rewound.x + 0.25f);
+        Assert.Equal(rewound.y, pri.transform.position.y, 4);
+    }
+
+    [Fact]
+    public void AJumpRewoundMidAirResumesWithTheVelocityItHadThen()
+    {
+        Level(out DestroyBox box, out IceSpike spike);
+        Prisoner pri = Object.FindObjectOfType<Prisoner>();
+        EngineHost.PressButton("Jump");
+        EngineHost.Step();
+        EngineHost.ReleaseButton("Jump");
+        var heights = new List<float>();
+        for (int i = 0; i < 20; i++)
         {
             EngineHost.Step();
-            _out.WriteLine($"R{i} {pri.transform.position.x:F4} {pri.transform.position.y:F4} spike {spike.rigidbody2D.bodyType} {spike.transform.position.y:F3} box {box.isStartDestroy} {box.isDestroyed} '{typewriter.text.text}' {typewriter.text.color} {Pieces()}");
+            heights.Add(pri.transform.position.y);
         }
+
+        // Held in the air: it retraces the rise, gravity does not pull it while loading
+        EngineHost.PressKey(KeyCode.Space);
+        EngineHost.Step(12);
+        Assert.Equal(heights[9], pri.transform.position.y);
+        Assert.Equal(Vector2.zero, pri.rigidbody2D.velocity);
+
+        // Released: it rises on at the speed it had at that height, not from rest
+        EngineHost.ReleaseKey(KeyCode.Space);
+        EngineHost.Step(3);
+        Assert.True(pri.rigidbody2D.velocity.y > 3f);
+        Assert.True(pri.transform.position.y > heights[9]);
     }
 }
