@@ -12,6 +12,8 @@ public static class Scenes
 {
     public const int GroundLayer = 8;
     public const int PlayerLayer = 9;
+    /// <summary>Corpses: a step for the prisoner (in its ground mask), not a wall for spears.</summary>
+    public const int CorpseLayer = 10;
 
     #region Basics
 
@@ -165,6 +167,7 @@ public static class Scenes
     {
         GameObject go = Inactive("Corpse");
         go.tag = "Corpse";
+        go.layer = CorpseLayer;
         Rigidbody2D body = go.AddComponent<Rigidbody2D>();
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.3f);
         SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
@@ -217,7 +220,7 @@ public static class Scenes
         pri.frictionManager = friction;
         Set(pri, "_movingPath", movingPath);
         Set(pri, "_timeLog", timeLog);
-        Set(pri, "_whatIsGround", (LayerMask)(1 << GroundLayer));
+        Set(pri, "_whatIsGround", (LayerMask)(1 << GroundLayer | 1 << CorpseLayer));
         Set(pri, "_corpsePrefab", corpsePrefab);
         Set(pri, "_idleAnimationList", new List<string> { "DAMP", "BLINK", "EAT", "SHIVER", "LOOK" });
         pri.control = go.AddComponent<TControl>();
@@ -499,11 +502,16 @@ public static class Scenes
         DestroyBoxAt(new Vector2(-10, -0.18f), BoxDebrisPrefab());
         SpearTopAt(new Vector2(-1, -0.2f), new Vector2(0.4f, 0.6f));
         ExitDoor(new Vector2(6, 0.5f));
-        Prisoner prisoner = PrisonerPrefab<Prisoner, Control>(CorpsePrefab());
-        PrisonerSkinManager skins = prisoner.spriteRenderer.gameObject.AddComponent<PrisonerSkinManager>();
+        Door(new Vector2(-7, 0.5f), Skins(PrisonerPrefab<Prisoner, Control>(CorpsePrefab())));
+    }
+
+    /// <summary>Gives a prisoner prefab a skin manager on its sprite with two skins; returns the prefab.</summary>
+    public static TPrisoner Skins<TPrisoner>(TPrisoner prefab) where TPrisoner : Prisoner
+    {
+        PrisonerSkinManager skins = prefab.spriteRenderer.gameObject.AddComponent<PrisonerSkinManager>();
         Set(skins, "_skinList", new List<Sprite> { Art("Skin_0"), Art("Skin_1") });
-        prisoner.prisonerSkinManager = skins;
-        Door(new Vector2(-7, 0.5f), prisoner);
+        prefab.prisonerSkinManager = skins;
+        return prefab;
     }
 
     #endregion

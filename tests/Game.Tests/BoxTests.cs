@@ -118,8 +118,10 @@ public class BoxTests : EngineTest
         Assert.True(auto.isDestroyed);
         Assert.True(Playing(auto.gameObject, EventBase.EventType.BOX_BREAK));
 
-        WalkUntil(-1, () => pri.transform.position.x < -5.35f);
-        EngineHost.Step(5);
+        WalkUntil(-1, () => pri.transform.position.x < -5f);
+        EngineHost.SetAxis("Horizontal", -1);
+        EngineHost.Step(10);
+        Assert.Equal(-5.38f, pri.transform.position.x, 3);
         Assert.False(inflammable.isStartDestroy);
         Corpse corpse = pri.DieFire();
         EngineHost.Step(30);

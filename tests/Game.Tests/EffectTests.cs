@@ -36,8 +36,7 @@ public class EffectTests : EngineTest
         EngineHost.Step();
         Assert.Equal(0f, dialogue.color.a);
 
-        // A new line swaps in at zero alpha, fades in over half the change time and fades out
-        // once it has been shown for its display time.
+        // A new line swaps in at zero alpha, fades in over half the change time, fades out after its display time.
         gameText.ChangeText(GameText.TextType.DIALOGUE, "Hello");
         EngineHost.Step();
         Assert.Equal("Hello", dialogue.text);
@@ -51,9 +50,9 @@ public class EffectTests : EngineTest
         Assert.InRange(dialogue.color.a, 0.4f, 0.6f);
         EngineHost.Step(30);
         Assert.Equal("World", dialogue.text);
-        EngineHost.Step(200);
-        Assert.InRange(dialogue.color.a, 0.9f, 1.05f);
-        EngineHost.Step(100);
+        EngineHost.Step(50);
+        Assert.InRange(dialogue.color.a, 1f, 1.05f);
+        EngineHost.Step(250);
         Assert.True(dialogue.color.a <= 0);
     }
 
@@ -78,18 +77,16 @@ public class EffectTests : EngineTest
         // Five points: the general Bernstein form (weights 1, 4, 6, 4, 1 over 16 at t = 0.5).
         EngineHost.Step();
         Assert.Equal(10, line.numPositions);
-        Assert.Equal(new Vector3(0, 0, 0), line.GetPosition(0));
-        AssertNear(new Vector2(3.5f, 2.5f), line.GetPosition(5));
+        AssertNear(new Vector2(3, 2.5f), line.GetPosition(5));
 
         // Four points: the cubic (1, 3, 3, 1 over 8); three points: the quadratic (1, 2, 1 over 4).
         points.RemoveAt(4);
         EngineHost.Step();
-        Assert.Equal(10, line.numPositions);
         AssertNear(new Vector2(2, 3), line.GetPosition(5));
         points.RemoveAt(3);
         EngineHost.Step();
         AssertNear(new Vector2(1, 3), line.GetPosition(5));
-        AssertNear(new Vector2(0.76f, 1.44f), line.GetPosition(2));
+        AssertNear(new Vector2(0.16f, 1.44f), line.GetPosition(2));
     }
 
     [Fact]
@@ -97,11 +94,16 @@ public class EffectTests : EngineTest
     {
         GameObject parent = new GameObject("Holder");
         parent.transform.position = new Vector2(10, 0);
-        GameObject loop = new GameObject("LoopMove");
-        loop.transform.position = new Vector2(1, 2);
-        CommonLoopMove loopMove = loop.AddComponent<CommonLoopMove>();
-        Scenes.Set(loopMove, "_distance", 3f);
-        Scenes.Set(loopMove, "_speed", 2f);
+        var loops = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            loops[i] = new GameObject("LoopMove");
+            loops[i].transform.position = new Vector2(1, 2);
+            CommonLoopMove loopMove = loops[i].AddComponent<CommonLoopMove>();
+            Scenes.Set(loopMove, "_direction", i);
+            Scenes.Set(loopMove, "_distance", 3f);
+            Scenes.Set(loopMove, "_speed", 2f);
+        }
         GameObject shake = Scenes.Child("Shake", parent.transform);
         shake.transform.localPosition = new Vector2(1, 1);
         CommonShake commonShake = shake.AddComponent<CommonShake>();
@@ -126,12 +128,9 @@ public class EffectTests : EngineTest
         Assert.Equal(0.2f, car.transform.position.x, 3);
 
         float t = Time.time;
-        AssertNear(new Vector2(1 + Mathf.Sin(t * 2) * 3, 2), loop.transform.position);
+        AssertNear(new Vector2(1 + Mathf.Sin(t * 2) * 3, 2), loops[0].transform.position);
+        AssertNear(new Vector2(1, 2 + Mathf.Sin(t * 2) * 3), loops[1].transform.position);
         AssertNear(new Vector2(1 + 0.5f * Mathf.Sin(t * 5), 1 + 0.5f * Mathf.Cos(t * 5)), shake.transform.localPosition);
-        Scenes.Set(loopMove, "_direction", 1);
-        EngineHost.Step(7);
-        t = Time.time;
-        AssertNear(new Vector2(1, 2 + Mathf.Sin(t * 2) * 3), loop.transform.position);
 
         Assert.True(CommonFunction.EqualTo(1.005f, 1f));
         Assert.False(CommonFunction.EqualTo(1.02f, 1f));

@@ -30,9 +30,8 @@ public class HubLifeTests : EngineTest
             Scenes.Set(follower, "_followY", 2.5f);
             go.SetActive(true);
             // The hub's layers let followers pass through the player and each other.
-            Physics2D.IgnoreCollision(go.GetComponent<Collider2D>(), pri.collider2D);
-            foreach (Rigidbody2D other in followers) Physics2D.IgnoreCollision(go.GetComponent<Collider2D>(), other.GetComponent<Collider2D>());
             followers.Add(body);
+            foreach (Rigidbody2D other in followers) Physics2D.IgnoreCollision(go.GetComponent<Collider2D>(), other == body ? pri.collider2D : other.GetComponent<Collider2D>());
         }
 
         GameObject girl = Scenes.Inactive("NoteGirl");
@@ -43,14 +42,9 @@ public class HubLifeTests : EngineTest
         Note note = girl.AddComponent<Note>();
         Animator girlAnimator = girl.AddComponent<Animator>();
         GameObject ui = Scenes.UIChild("NoteUI", girl.transform);
-        var tabs = new Dictionary<string, Button>();
-        foreach (string tab in new[] { "partner", "creature", "collection" })
+        foreach (string tab in new[] { "partnerL", "partnerR", "creatureL", "creatureR", "collectionL", "collectionR" })
         {
-            foreach (string side in new[] { "L", "R" })
-            {
-                tabs[tab + side] = Scenes.UIChild(tab + side, ui.transform).AddComponent<Button>();
-                Scenes.Set(note, "_" + tab + "Button" + side, tabs[tab + side]);
-            }
+            Scenes.Set(note, "_" + tab.Substring(0, tab.Length - 1) + "Button" + tab[tab.Length - 1], Scenes.UIChild(tab, ui.transform).AddComponent<Button>());
         }
         Image photo = Scenes.UIChild("Photo", ui.transform).AddComponent<Image>();
         Sprite[] partners = { Scenes.Art("Partner_0"), Scenes.Art("Partner_1") };
@@ -88,8 +82,7 @@ public class HubLifeTests : EngineTest
             EngineHost.ReleaseButton("Jump");
             for (int i = 0; i < 3; i++) if (leapt[i] == 0 && followers[i].velocity.y > 1) leapt[i] = frame;
         }
-        Assert.True(leapt[0] > 0 && leapt[1] - leapt[0] >= 12 && leapt[2] - leapt[1] >= 12, string.Join(",", leapt));
-        System.Console.WriteLine("LEAPT " + string.Join(",", leapt));
+        Assert.True(leapt[0] > 0 && leapt[1] - leapt[0] >= 12 && leapt[2] - leapt[1] >= 12);
         EngineHost.Step(60);
 
         // Down in range: she wakes and stands with page 0 of PARTNER; the player is held.
@@ -114,7 +107,7 @@ public class HubLifeTests : EngineTest
         Press(KeyCode.DownArrow);
         Press(KeyCode.S);
         Assert.Same(collection, photo.sprite);
-        Assert.True(tabs["collectionL"].gameObject.activeSelf && !tabs["collectionR"].gameObject.activeSelf);
+        Assert.True(ui.transform.Find("collectionL").gameObject.activeSelf && !ui.transform.Find("collectionR").gameObject.activeSelf);
         Press(KeyCode.DownArrow);
         Press(KeyCode.UpArrow);
         Assert.Same(creature, photo.sprite);

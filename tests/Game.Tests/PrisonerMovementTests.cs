@@ -102,7 +102,7 @@ public class PrisonerMovementTests : EngineTest
         Tap("Jump");
         Assert.True(second.control.Get_jumpButtonDown());
 
-        // Alive again: none, until Space held makes the first control rewind
+        // Alive again, standing on its corpse: none, until Space held makes the first control rewind
         Assert.True(PrisonerLevel.StepUntil(second, StateManager.PrisonerStateEnum.GROUND) > 0);
         EngineHost.SetAxis("Horizontal", 1);
         Tap("Jump");

@@ -100,7 +100,7 @@ public class RewindTests : EngineTest
     [Fact]
     public void AJumpRewoundMidAirResumesWithTheVelocityItHadThen()
     {
-        Level(out DestroyBox box, out IceSpike spike);
+        Level(out _, out _);
         Prisoner pri = Object.FindObjectOfType<Prisoner>();
         EngineHost.PressButton("Jump");
         EngineHost.Step();

@@ -1,0 +1,62 @@
+using Com.LuisPedroFonseca.ProCamera2D;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Job 15: the camera.</summary>
+public class CameraTests : EngineTest
+{
+    static void WalkUntil(float h, System.Func<bool> done)
+    {
+        EngineHost.SetAxis("Horizontal", h);
+        for (int i = 0; i < 300 && !done(); i++) EngineHost.Step();
+        EngineHost.SetAxis("Horizontal", 0);
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void CameraFollowsThePrisonerShakesOnceAndSlowsTimeOnADeath()
+    {
+        SceneManager.LoadScene("S1-1");
+        Scenes.Managers();
+        ProCameraScript script = Object.FindObjectOfType<ProCameraScript>();
+        Scenes.Set(script, "_deathEffect", true);
+        Scenes.Set(script, "_deathProbability", 1f);
+        Scenes.Set(script, "_deathEffectTime", 1f);
+        Scenes.Set(script, "_deathTimeScale", 0.2f);
+        Scenes.Set(script, "_deathTargetSize", 3f);
+        Scenes.Block("Floor", new Vector2(0, -1), new Vector2(40, 1));
+        Scenes.SpearTopAt(new Vector2(3, -0.2f), new Vector2(0.4f, 0.6f));
+        GameObject shakeZone = new GameObject("ShakeZone");
+        shakeZone.transform.position = new Vector3(-3, 0.5f, 0);
+        BoxCollider2D zone = shakeZone.AddComponent<BoxCollider2D>();
+        zone.size = new Vector2(1, 2);
+        zone.isTrigger = true;
+        shakeZone.AddComponent<CameraShakeTrigger>();
+        Scenes.Door(new Vector2(0, 0.5f), Scenes.PrisonerPrefab<Prisoner, Control>(Scenes.CorpsePrefab()));
+        EngineHost.Step(40);
+
+        Prisoner pri = Object.FindObjectOfType<Prisoner>();
+        Transform camera = ProCamera2D.Instance.transform;
+        Assert.NotNull(ProCamera2D.Instance.GetCameraTarget(pri.transform));
+        Assert.Equal(pri.transform.position.x, camera.position.x, 3);
+
+        WalkUntil(-1, () => !shakeZone.activeSelf);
+        Assert.NotEqual(pri.transform.position.x, camera.position.x, 3);
+        EngineHost.Step(30);
+        Assert.Equal(pri.transform.position.x, camera.position.x, 3);
+        WalkUntil(1, () => pri.GetCurrentState() == StateManager.PrisonerStateEnum.DIED);
+        Corpse corpse = Object.FindObjectOfType<Corpse>();
+        Assert.NotNull(ProCamera2D.Instance.GetCameraTarget(corpse.transform));
+        Assert.Null(ProCamera2D.Instance.GetCameraTarget(pri.transform));
+        Assert.Equal(3f, Object.FindObjectOfType<ProCamera2DTriggerZoom>().TargetZoom);
+
+        EngineHost.Step(20);
+        Assert.True(Time.timeScale < 0.6f);
+        for (int i = 0; i < 200 && Time.timeScale != 1; i++) EngineHost.Step();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.NotNull(ProCamera2D.Instance.GetCameraTarget(pri.transform));
+        Assert.Null(ProCamera2D.Instance.GetCameraTarget(corpse.transform));
+        Assert.Equal(StateManager.PrisonerStateEnum.GROUND, pri.GetCurrentState());
+    }
+}
