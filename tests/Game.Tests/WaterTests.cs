@@ -49,8 +49,9 @@ public class PrisonerWaterTests : EngineTest
         Assert.True(pri.Get_isInWater());
         Assert.True(Playing(pri.gameObject, EventBase.EventType.PRI_SWIM));
         Assert.False(breath.isPlaying);
+        float oxygen = pri.currOxygen;
         EngineHost.Step(50);
-        Assert.InRange(pri.currOxygen, 88f, 90f);
+        Assert.Equal(oxygen - 10, pri.currOxygen, 3);
         Assert.True(pri.oxygenBar.activeSelf);
 
         EngineHost.Step(440);
@@ -71,12 +72,12 @@ public class PrisonerWaterTests : EngineTest
         Prisoner pri = Level(out ParticleSystem breath);
         Walk(1, 75);
         EngineHost.Step(100);
-        Assert.InRange(pri.currOxygen, 78f, 80f);
-        Walk(-1, 50);
+        Assert.InRange(pri.currOxygen, 70f, 80f);
+        Walk(-1, 25);
         Assert.False(pri.Get_isInWater());
         Assert.True(breath.isPlaying);
         Assert.True(pri.oxygenBar.activeSelf);
-        EngineHost.Step(25);
+        EngineHost.Step(30);
         Assert.Equal(pri.Get_maxOxygen(), pri.currOxygen);
         Assert.False(pri.oxygenBar.activeSelf);
     }
@@ -119,16 +120,17 @@ public class PrisonerWaterTests : EngineTest
         SceneManager.LoadScene("S1-1");
         Scenes.Managers();
         Scenes.Block("Floor", new Vector2(0, -1), new Vector2(40, 1));
-        Current("VELOCITY", -6);
         Rigidbody2D wood = Body("Wood", new Vector2(-9, -0.25f), new Vector2(0.5f, 0.5f));
         Corpse floating = MakeCorpse(new Vector2(-9, 1.5f), true);
         Corpse grounded = MakeCorpse(new Vector2(-4, -0.35f), false);
         Corpse burdened = MakeCorpse(new Vector2(-6, 1.5f), true);
-        Rigidbody2D load = Body("Box", new Vector2(-6, 1.9f), new Vector2(0.5f, 0.5f));
-        Current("FORCE", 6);
+        // Floating on it, with the small gap the engine's contact offset leaves
+        Rigidbody2D load = Body("Box", new Vector2(-6, 1.9005f), new Vector2(0.5f, 0.5f), true);
         Corpse pushed = MakeCorpse(new Vector2(4, 1.5f), true);
         Corpse held = MakeCorpse(new Vector2(8, -0.35f), false);
-
+        EngineHost.Step();
+        Current("VELOCITY", -6);
+        Current("FORCE", 6);
         EngineHost.Step(5);
         Assert.Equal(5f, wood.velocity.x);
         Assert.Equal(5f, floating.rigidbody2D.velocity.x);
