@@ -191,7 +191,7 @@ namespace UnityEngine
             if (File.Exists(basePath + ".png") && type.IsAssignableFrom(typeof(Sprite)))
             {
                 byte[] header = new byte[24];
-                using (FileStream f = File.OpenRead(basePath + ".png")) f.Read(header, 0, 24);
+                using (FileStream f = File.OpenRead(basePath + ".png")) f.ReadExactly(header, 0, 24);
                 int w = (header[16] << 24) | (header[17] << 16) | (header[18] << 8) | header[19];
                 int h = (header[20] << 24) | (header[21] << 16) | (header[22] << 8) | header[23];
                 return new Sprite { name = Path.GetFileName(path), rect = new Rect(0, 0, w, h) };

@@ -208,7 +208,7 @@ namespace UnityEngine
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(Flags))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || f.IsLiteral) continue;
                     if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!builtIn && engineType && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (!IsSerializable(f.FieldType)) continue;
@@ -224,7 +224,7 @@ namespace UnityEngine
             if (typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.IsArray) return IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
-            return t.IsClass && t.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(t);
+            return t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(IEnumerable).IsAssignableFrom(t);
         }
 
         static object CopyValue(object value, Dictionary<object, object> map)
@@ -250,7 +250,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in bt.GetFields(Flags))
                 {
-                    if (f.IsNotSerialized || f.IsLiteral) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsLiteral) continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (IsSerializable(f.FieldType)) f.SetValue(result, CopyValue(f.GetValue(value), map));
                 }

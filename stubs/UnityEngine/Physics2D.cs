@@ -268,13 +268,28 @@ namespace UnityEngine
             SendContacts(colliders);
         }
 
+        /// <summary>Bodies joined by an enabled joint without enableCollision do not collide.</summary>
+        static bool Jointed(Rigidbody2D a, Rigidbody2D b)
+        {
+            if (a == null || b == null) return false;
+            foreach (Rigidbody2D self in new[] { a, b })
+            {
+                Rigidbody2D other = self == a ? b : a;
+                foreach (Component c in self.gameObject._components)
+                {
+                    if (c is Joint2D j && j._enabled && !j._destroyed && !j.enableCollision && j.connectedBody == other) return true;
+                }
+            }
+            return false;
+        }
+
         static void PushOut(Rigidbody2D rb, List<Collider2D> colliders)
         {
             foreach (Collider2D own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == rb))
             {
                 foreach (Collider2D other in colliders)
                 {
-                    if (other.isTrigger || other.attachedRigidbody == rb || _ignored.Contains((own, other))) continue;
+                    if (other.isTrigger || other.attachedRigidbody == rb || _ignored.Contains((own, other)) || Jointed(rb, other.attachedRigidbody)) continue;
                     Bounds a = own.bounds, b = other.bounds;
                     float ox = Math.Min(a.max.x, b.max.x) - Math.Max(a.min.x, b.min.x);
                     float oy = Math.Min(a.max.y, b.max.y) - Math.Max(a.min.y, b.min.y);
@@ -307,7 +322,7 @@ namespace UnityEngine
                     if (ra != null && ra == rbB) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (trigger ? (ra == null && rbB == null) : (!Moves(ra) && !Moves(rbB))) continue;
-                    if (!trigger && _ignored.Contains((a, b))) continue;
+                    if (!trigger && (_ignored.Contains((a, b)) || Jointed(ra, rbB))) continue;
                     if (Touching(a.bounds, b.bounds, trigger ? 0f : ContactSkin)) now[(a, b)] = trigger;
                 }
             }
