@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine, which cannot be had here: plain axis-aligned 2D physics (gravity,
 // forces, push-out, contact and trigger messages, Raycast). No rotation, joints or friction are
-// simulated; joints and materials only hold their values. Not the engine rebuilt.
+// simulated; joints and materials only hold their values, except that a joint
+// without enableCollision keeps its two bodies from colliding, as in the engine. Not the engine rebuilt.
 using System;
 using System.Collections.Generic;
 using System.Linq;

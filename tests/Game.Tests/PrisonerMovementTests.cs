@@ -15,6 +15,14 @@ static class PrisonerLevel
         return Object.FindObjectOfType<Prisoner>();
     }
 
+    /// <summary>Presses a button for one frame.</summary>
+    public static void Tap(string button)
+    {
+        EngineHost.PressButton(button);
+        EngineHost.Step();
+        EngineHost.ReleaseButton(button);
+    }
+
     /// <summary>Steps one frame at a time until the prisoner is in the state; the frames it took.</summary>
     public static int StepUntil(Prisoner pri, StateManager.PrisonerStateEnum state, int limit = 200)
     {
@@ -48,7 +56,7 @@ public class PrisonerMovementTests : EngineTest
         EngineHost.Step();
 
         // A plain jump, to learn how many frames a jump lasts
-        Tap("Jump");
+        PrisonerLevel.Tap("Jump");
         Assert.True(Playing(pri.gameObject, EventBase.EventType.PRI_JUMP));
         int airFrames = PrisonerLevel.StepUntil(pri, StateManager.PrisonerStateEnum.GROUND);
         Assert.True(airFrames > 20);
@@ -84,7 +92,7 @@ public class PrisonerMovementTests : EngineTest
         EngineHost.SetAxis("Horizontal", 1);
         EngineHost.Step(5);
         Assert.Equal(0f, pri.rigidbody2D.velocity.x);
-        Tap("Jump");
+        PrisonerLevel.Tap("Jump");
         EngineHost.Step();
         Assert.Equal(pri.Get_speed(), pri.rigidbody2D.velocity.x);
     }
@@ -94,18 +102,18 @@ public class PrisonerMovementTests : EngineTest
     {
         Prisoner second = PrisonerLevel.Build<Control_Second>(new Vector2(0, 0.5f));
         second.DieWithWeapon();
-        Tap("Jump");
+        PrisonerLevel.Tap("Jump");
         Assert.False(second.control.Get_jumpButtonDown());
 
         // With a second control it takes input while its prisoner is dead
         Prisoner first = Object.Instantiate(Scenes.PrisonerPrefab<Prisoner, Control>(Scenes.CorpsePrefab()), new Vector3(-5, 0), Quaternion.identity);
-        Tap("Jump");
+        PrisonerLevel.Tap("Jump");
         Assert.True(second.control.Get_jumpButtonDown());
 
         // Alive again, standing on its corpse: none, until Space held makes the first control rewind
         Assert.True(PrisonerLevel.StepUntil(second, StateManager.PrisonerStateEnum.GROUND) > 0);
         EngineHost.SetAxis("Horizontal", 1);
-        Tap("Jump");
+        PrisonerLevel.Tap("Jump");
         EngineHost.Step(5);
         Assert.Equal(first.Get_speed(), first.rigidbody2D.velocity.x);
         Assert.Equal(0f, second.rigidbody2D.velocity.x);
@@ -116,13 +124,6 @@ public class PrisonerMovementTests : EngineTest
         Assert.Equal(second.Get_speed(), second.rigidbody2D.velocity.x);
     }
 
-    static void Tap(string button)
-    {
-        EngineHost.PressButton(button);
-        EngineHost.Step();
-        EngineHost.ReleaseButton(button);
-    }
-
     /// <summary>Taps Jump, taps it again after the given frames, plays on to the total; the jumps made.</summary>
     static int Jumps(Prisoner pri, int secondTap, int frames)
     {
@@ -130,7 +131,7 @@ public class PrisonerMovementTests : EngineTest
         float before = pri.rigidbody2D.velocity.y;
         for (int i = 0; i < frames; i++)
         {
-            if (i == 0 || i == secondTap) Tap("Jump");
+            if (i == 0 || i == secondTap) PrisonerLevel.Tap("Jump");
             else EngineHost.Step();
             float now = pri.rigidbody2D.velocity.y;
             if (now > 3 && before <= 3) jumps++;
