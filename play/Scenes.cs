@@ -278,50 +278,6 @@ public static class Scenes
         return typewriter;
     }
 
-    /// <summary>A debris prefab: a BoxPiece root with one piece (body, sprite, time log; no collider).</summary>
-    public static BoxPiece BoxDebrisPrefab()
-    {
-        GameObject go = Inactive("BoxPieces");
-        GameObject piece = Child("Piece", go.transform);
-        Rigidbody2D body = piece.AddComponent<Rigidbody2D>();
-        SpriteRenderer sprite = piece.AddComponent<SpriteRenderer>();
-        sprite.sprite = Art("BoxPiece");
-        SmallBoxPiece small = piece.AddComponent<SmallBoxPiece>();
-        small.rigidbody2D = body;
-        small.spriteRenderer = sprite;
-        Set(small, "_timeLog", piece.AddComponent<BoxPieceTimeLog>());
-        BoxPiece pieces = go.AddComponent<BoxPiece>();
-        EngineHost.MakePrefab(go);
-        return pieces;
-    }
-
-    /// <summary>
-    /// A breakable box: body, 0.64 collider, sprite child, PMSetting, animator and BoxTimeLog,
-    /// breaking into the given debris. Needs the AudioSystem and the NarratorSystem in the scene.
-    /// </summary>
-    public static DestroyBox DestroyBoxAt(Vector2 position, BoxPiece debrisPrefab)
-    {
-        GameObject go = Inactive("DestroyBox");
-        go.transform.position = position;
-        Rigidbody2D body = go.AddComponent<Rigidbody2D>();
-        go.AddComponent<BoxCollider2D>().size = new Vector2(0.64f, 0.64f);
-        SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
-        PMSetting setting = go.AddComponent<PMSetting>();
-        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low"));
-        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High"));
-        Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
-        BoxTimeLog timeLog = go.AddComponent<BoxTimeLog>();
-        DestroyBox box = go.AddComponent<DestroyBox>();
-        box.spriteRenderer = sprite;
-        box.rigidbody2D = body;
-        box.animator = go.AddComponent<Animator>();
-        Set(box, "_pMSetting", setting);
-        Set(box, "_timeLog", timeLog);
-        Set(box, "_smallBlockPrefab", debrisPrefab);
-        go.SetActive(true);
-        return box;
-    }
-
     #endregion
 
     #region Level flow
@@ -499,7 +455,7 @@ public static class Scenes
         Block("WallRight", new Vector2(12, 3), new Vector2(1, 8));
         Narrator();
         IdCard("Hold Space to turn time back.", "A body is a step.", "The spears want one of you.");
-        DestroyBoxAt(new Vector2(-10, -0.18f), BoxDebrisPrefab());
+        BreakableBox<DestroyBox>(new Vector2(-10, -0.18f), BoxDebrisPrefab(10f, Vector2.zero));
         SpearTopAt(new Vector2(-1, -0.2f), new Vector2(0.4f, 0.6f));
         ExitDoor(new Vector2(6, 0.5f));
         Door(new Vector2(-7, 0.5f), Skins(PrisonerPrefab<Prisoner, Control>(CorpsePrefab())));
@@ -545,10 +501,10 @@ public static class Scenes
 
     /// <summary>
     /// A breakable box of any kind (DestroyIceBox, AutoDestroyBox, InflammableBox…) on the ground
-    /// layer: body, 0.64 collider, sprite child, PMSetting, animator and BoxTimeLog, no debris.
-    /// Needs the AudioSystem and the NarratorSystem in the scene.
+    /// layer: body, 0.64 collider, sprite child, PMSetting, animator and BoxTimeLog, breaking into
+    /// the given debris when there is one. Needs the AudioSystem and the NarratorSystem in the scene.
     /// </summary>
-    public static TBox BreakableBox<TBox>(Vector2 position) where TBox : DestroyBox
+    public static TBox BreakableBox<TBox>(Vector2 position, BoxPiece debrisPrefab = null) where TBox : DestroyBox
     {
         GameObject go = Inactive(typeof(TBox).Name);
         go.layer = GroundLayer;
@@ -567,6 +523,7 @@ public static class Scenes
         box.animator = go.AddComponent<Animator>();
         Set(box, "_pMSetting", setting);
         Set(box, "_timeLog", timeLog);
+        Set(box, "_smallBlockPrefab", debrisPrefab);
         go.SetActive(true);
         return box;
     }

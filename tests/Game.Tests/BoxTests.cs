@@ -34,8 +34,8 @@ public class BoxTests : EngineTest
         railObject.transform.position = new Vector3(0, 3, 0);
         Rigidbody2D rail = railObject.AddComponent<Rigidbody2D>();
         rail.bodyType = RigidbodyType2D.Kinematic;
-        DestroyBox box = Scenes.BreakableBox<DestroyBox>(new Vector2(0, -0.18f));
-        Scenes.Set(box, "_smallBlockPrefab", Scenes.BoxDebrisPrefab(1f, new Vector2(-0.16f, 0.16f), new Vector2(0.16f, -0.16f)));
+        DestroyBox box = Scenes.BreakableBox<DestroyBox>(new Vector2(0, -0.18f),
+            Scenes.BoxDebrisPrefab(1f, new Vector2(-0.16f, 0.16f), new Vector2(0.16f, -0.16f)));
         Scenes.Set(box, "_rail", rail);
         Scenes.Door(new Vector2(0, 1.2f), PrisonerPrefab());
         Vector3 home = box.spriteRenderer.transform.position;

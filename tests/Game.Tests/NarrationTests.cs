@@ -28,7 +28,7 @@ public class NarrationTests : EngineTest
     {
         TypewriterText typewriter = Level();
         NarratorSystem narrator = NarratorSystem.GetInstance();
-        DestroyBox box = Scenes.DestroyBoxAt(new Vector2(5, -0.18f), Scenes.BoxDebrisPrefab());
+        DestroyBox box = Scenes.BreakableBox<DestroyBox>(new Vector2(5, -0.18f), Scenes.BoxDebrisPrefab(10f, Vector2.zero));
         Scenes.Door(new Vector2(-5, 0.5f), Scenes.PrisonerPrefab<Prisoner, Control>(Scenes.CorpsePrefab()));
 
         EngineHost.Step(3);

@@ -13,7 +13,7 @@ public class RewindTests : EngineTest
         Scenes.Managers();
         TypewriterText typewriter = Scenes.Narrator();
         Scenes.Block("Floor", new Vector2(0, -1), new Vector2(40, 1));
-        box = Scenes.DestroyBoxAt(new Vector2(2.5f, -0.18f), Scenes.BoxDebrisPrefab());
+        box = Scenes.BreakableBox<DestroyBox>(new Vector2(2.5f, -0.18f), Scenes.BoxDebrisPrefab(10f, Vector2.zero));
         Scenes.Set(box, "_destroyTime", 0.5f);
 
         GameObject spikeObject = Scenes.Inactive("IceSpike");
