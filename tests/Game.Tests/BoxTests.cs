@@ -18,14 +18,6 @@ public class BoxTests : EngineTest
         return Scenes.PrisonerPrefab<Prisoner, Control>(Scenes.CorpsePrefab());
     }
 
-    static void WalkUntil(float h, System.Func<bool> done)
-    {
-        EngineHost.SetAxis("Horizontal", h);
-        for (int i = 0; i < 300 && !done(); i++) EngineHost.Step();
-        EngineHost.SetAxis("Horizontal", 0);
-        Assert.True(done());
-    }
-
     [Fact]
     public void PlayerOnABoxShakesItThenItBreaksIntoDebrisAndDropsTheRail()
     {

@@ -6,14 +6,6 @@ using Xunit;
 /// <summary>Job 15: the camera.</summary>
 public class CameraTests : EngineTest
 {
-    static void WalkUntil(float h, System.Func<bool> done)
-    {
-        EngineHost.SetAxis("Horizontal", h);
-        for (int i = 0; i < 300 && !done(); i++) EngineHost.Step();
-        EngineHost.SetAxis("Horizontal", 0);
-        Assert.True(done());
-    }
-
     [Fact]
     public void CameraFollowsThePrisonerShakesOnceAndSlowsTimeOnADeath()
     {

@@ -21,6 +21,15 @@ public abstract class EngineTest : IDisposable
         EngineHost.Reset();
     }
 
+    /// <summary>Holds the walk axis until done() holds, 300 frames at most.</summary>
+    protected static void WalkUntil(float h, Func<bool> done)
+    {
+        EngineHost.SetAxis("Horizontal", h);
+        for (int i = 0; i < 300 && !done(); i++) EngineHost.Step();
+        EngineHost.SetAxis("Horizontal", 0);
+        Assert.True(done());
+    }
+
     /// <summary>The child source that AudioSystem made for an event on an object.</summary>
     protected static AudioSource SoundOn(GameObject target, EventBase.EventType type)
     {

@@ -7,14 +7,6 @@ using Xunit;
 /// <summary>Job 13: prologue checkpoints.</summary>
 public class PrologueTests : EngineTest
 {
-    static void WalkUntil(float h, System.Func<bool> done)
-    {
-        EngineHost.SetAxis("Horizontal", h);
-        for (int i = 0; i < 300 && !done(); i++) EngineHost.Step();
-        EngineHost.SetAxis("Horizontal", 0);
-        Assert.True(done());
-    }
-
     static void AssertAt(float x, float y, Component c)
     {
         Assert.Equal(x, c.transform.position.x, 2);
