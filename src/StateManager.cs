@@ -331,9 +331,14 @@ public class StateManager
         return AfterDie(pri, CreateCorpse(pri, Corpse.CorpseState.FIRE_RUN));
     }
 
+    /// <summary>
+    /// No death while time loads: a rewind does not kill.
+    /// </summary>
     private bool CanDie(Prisoner pri)
     {
-        return IsAlive() && !pri.athanasy;
+        TimeManager timeManager = TimeManager.GetInstance();
+        return IsAlive() && !pri.athanasy &&
+               !(timeManager && timeManager.GetLoadState() == TimeManager.TimeMode.LOAD);
     }
 
     private Corpse CreateCorpse(Prisoner pri, Corpse.CorpseState corpseState)

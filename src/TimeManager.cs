@@ -74,10 +74,15 @@ public class TimeManager : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// Starts the rewind: the music plays backwards.
+    /// Starts the rewind: the music plays backwards. Nothing starts while a scene is loading.
     /// </summary>
     public void StartLoad()
     {
+        if (TransitionScene.GetInstance() &&
+            TransitionScene.GetInstance().GetTransitionState() == TransitionScene.TransitionState.LOADING)
+        {
+            return;
+        }
         _timeMode = TimeMode.LOAD;
         AudioSystem.GetInstance().Play(gameObject, EventBase.EventType.TIME_LEAP);
         AudioSystem.GetInstance().PlaybackBGM();

@@ -7,7 +7,7 @@ using Xunit;
 public class PrisonerDeathTests : EngineTest
 {
     /// <summary>A floor, the ID cards, a spear tip at x 3 and the door at x 0; the prisoner on the floor.</summary>
-    static Prisoner Level()
+    internal static Prisoner Level()
     {
         SceneManager.LoadScene("S1-1");
         Scenes.Managers();
@@ -19,7 +19,7 @@ public class PrisonerDeathTests : EngineTest
         return Object.FindObjectOfType<Prisoner>();
     }
 
-    static Image Digit(string name)
+    internal static Image Digit(string name)
     {
         return GameSceneUI.GetInstance().transform.Find("EscapeInfo/Death_Count/" + name).GetComponent<Image>();
     }

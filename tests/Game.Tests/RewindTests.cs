@@ -124,4 +124,39 @@ public class RewindTests : EngineTest
         Assert.True(pri.rigidbody2D.velocity.y > 3f);
         Assert.True(pri.transform.position.y > heights[9]);
     }
+
+    [Theory]
+    [InlineData(5)]
+    [InlineData(60)]
+    public void SpaceHeldAfterADeathEndsWithALivingPrisonerAndTheDeathKept(int afterDeath)
+    {
+        Prisoner pri = PrisonerDeathTests.Level();
+        EngineHost.SetAxis("Horizontal", 1);
+        int walk = PrisonerLevel.StepUntil(pri, StateManager.PrisonerStateEnum.DIED);
+        EngineHost.SetAxis("Horizontal", 0);
+        EngineHost.Step(afterDeath);
+
+        // Held back past the death: the door's countdown, or the next prisoner, goes back with it
+        EngineHost.PressKey(KeyCode.Space);
+        EngineHost.Step(afterDeath + walk / 2);
+        EngineHost.ReleaseKey(KeyCode.Space);
+        Assert.InRange(PrisonerLevel.StepUntil(pri, StateManager.PrisonerStateEnum.GROUND, 60), 1, 60);
+        EngineHost.Step(30);
+        Assert.Equal(StateManager.PrisonerStateEnum.GROUND, pri.GetCurrentState());
+        Assert.Equal("Number_1", PrisonerDeathTests.Digit("Death_A").sprite.name);
+        Assert.Single(Object.FindObjectsOfType<Corpse>());
+    }
+
+    [Fact]
+    public void SpaceOnTheLoadingJournalRewindsNothing()
+    {
+        Level(out _, out _);
+        Scenes.LoadingScreen();
+        AudioSource bgm = AudioSystem.GetInstance().transform.Find("BGM").GetComponent<AudioSource>();
+        TransitionScene.GetInstance().LoadScene("S1-2", false);
+        EngineHost.PressKey(KeyCode.Space);
+        EngineHost.Step(5);
+        Assert.Equal(1f, bgm.pitch);
+        Assert.Equal(TimeManager.TimeMode.SAVE, TimeManager.GetInstance().GetLoadState());
+    }
 }
