@@ -49,8 +49,8 @@ public class Follower : MonoBehaviour
     private float _targetX; //一开始记录Prisoner的目标位置
     private int _followerNum = -1; //FOLLOWER编号
     /// <summary>
-    /// Shared across instances and only ever added to, so indices assigned in Init stay valid for
-    /// the list's lifetime.
+    /// Shared across instances; the destroyed followers of an earlier visit are dropped before a
+    /// new one adds itself, so indices assigned in Init stay valid for the visit.
     /// </summary>
     public static List<Follower> Followers; //所有跟随者信息
 
@@ -73,6 +73,7 @@ public class Follower : MonoBehaviour
             Followers = new List<Follower>();
         }
 
+        Followers.RemoveAll(follower => !follower);
         Followers.Add(this);
         // Position in Followers; the jump chain passes from index n to n+1, so the order is Awake
         // order.

@@ -53,7 +53,7 @@ public class GuiderTip : SpriteTip {
         // Hide every other guider tip so only this one shows.
         for (int i = 0; i < GUIDER_TIP_LIST.Count; i++) {
             if (GUIDER_TIP_LIST[i] != this) {
-                GUIDER_TIP_LIST[i].SwitchState (TipState.NONE);
+                GUIDER_TIP_LIST[i].SwitchState (TipState.IDLE);
             }
         }
         base.InitShowingState ();

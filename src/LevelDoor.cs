@@ -77,7 +77,7 @@ public class LevelDoor : MonoBehaviour
     //输入更新
     protected virtual void InputUpdate()
     {
-        if (!_useThisDoor) return;
+        if (!_useThisDoor || _hasEnterGame) return;
 
         bool isEsc = CrossPlatformInputManager.GetButtonDown("Cancel");
         bool isRight = Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.D);
@@ -99,6 +99,7 @@ public class LevelDoor : MonoBehaviour
 
                 HideChoose();
                 EnterGame();
+                _hasEnterGame = true;
             }
         }
 

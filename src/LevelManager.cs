@@ -147,6 +147,7 @@ public class LevelManager : MonoBehaviour
     {
         _isComplete = true;
         SaveData();
+        DestroyIceBox.ClearAutoDestroyIceBox();
         TransitionScene.GetInstance().ReturnHome();
     }
 

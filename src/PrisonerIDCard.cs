@@ -110,6 +110,7 @@ public class PrisonerIDCard : MonoBehaviour
     /// <param name="pri"></param>
     public void AddNewCard(Prisoner pri) { 
         ShowCardFront();
+        cardType = CardType.INFORMATION;
         GameObject newCard = Instantiate(_cardFrontPrefab, transform);
         // This needs a child named "TargetPosition"; new cards copy its position and scale.
         RectTransform targetPos = gameObject.transform.Find("TargetPosition").gameObject.GetComponent<RectTransform>();

@@ -261,7 +261,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in GameObject.All())
             {
-                if (!go._isPrefab && !go.transform.root.gameObject._dontDestroyOnLoad && go.transform._parent == null)
+                if (!go._destroyed && !go._isPrefab && !go.transform.root.gameObject._dontDestroyOnLoad && go.transform._parent == null)
                 {
                     EngineHost.DestroyNow(go);
                 }

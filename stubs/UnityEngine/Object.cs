@@ -259,12 +259,18 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base("The " + message + " has been destroyed") { }
+    }
+
     public class Component : Object
     {
         [NonSerialized] internal GameObject _gameObject;
 
-        public GameObject gameObject { get { return _gameObject; } }
-        public Transform transform { get { return _gameObject.transform; } }
+        // As in the engine, a destroyed component no longer reaches its object
+        public GameObject gameObject { get { return _destroyed ? throw new MissingReferenceException(GetType().Name) : _gameObject; } }
+        public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
 

@@ -215,7 +215,7 @@ namespace UnityEngine
 
         internal static void Forget(GameObject go)
         {
-            foreach (var key in _contacts.Keys.Where(k => k.Item1.gameObject == go || k.Item2.gameObject == go || k.Item1._destroyed || k.Item2._destroyed).ToList())
+            foreach (var key in _contacts.Keys.Where(k => k.Item1._gameObject == go || k.Item2._gameObject == go || k.Item1._destroyed || k.Item2._destroyed).ToList())
             {
                 _contacts.Remove(key);
             }

@@ -123,6 +123,33 @@ public class BoxTests : EngineTest
     }
 
     [Fact]
+    public void AfterAnEscapeTheNextIceLevelsChainSpreads()
+    {
+        foreach (string level in new[] { "S1-1", "S1-2" })
+        {
+            SceneManager.LoadScene(level);
+            Scenes.Managers();
+            if (!LoadingUI.instance) Scenes.LoadingScreen();
+            Scenes.Block("Floor", new Vector2(0, -1), new Vector2(40, 1));
+            DestroyIceBox[] ice = new DestroyIceBox[2];
+            for (int i = 0; i < 2; i++)
+            {
+                ice[i] = Scenes.BreakableBox<DestroyIceBox>(new Vector2(2 + 0.64f * i, -0.18f));
+                Scenes.Set(ice[i], "_destroyTime", 0.5f);
+                ice[i].name = "DestroyIceBox (" + i + ")";
+            }
+            Scenes.Door(new Vector2(0, 0.5f), PrisonerPrefab());
+            EngineHost.Step(30);
+            WalkUntil(1, () => ice[0].isStartDestroy);
+            EngineHost.Step(70);
+            Assert.False(ice[1].collider2D.enabled);
+            LevelManager.GetInstance().CompleteLevel();
+            TransitionScene.GetInstance().EnterNextScene();
+            EngineHost.Step();
+        }
+    }
+
+    [Fact]
     public void BirthBoxTurnsSolidOnlyAfterThePlayerHasStayedOutForItsDelay()
     {
         Level();

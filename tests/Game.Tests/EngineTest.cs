@@ -14,6 +14,7 @@ public abstract class EngineTest : IDisposable
     {
         EngineHost.Reset();
         UnityEngine.Random.InitState(1);
+        DestroyIceBox.ClearAutoDestroyIceBox(); // a fresh run: no ice boxes of another test
     }
 
     public void Dispose()

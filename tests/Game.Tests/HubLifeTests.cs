@@ -10,29 +10,13 @@ public class HubLifeTests : EngineTest
     [Fact]
     public void FollowersFollowAndJumpInAChainAndTheNotebookGirlBrowses()
     {
-        Follower.Followers = null; // a fresh run: the list is static and never cleared
         SceneManager.LoadScene("MainMenu");
         Scenes.Managers();
         Scenes.Block("Floor", new Vector2(0, -1), new Vector2(40, 1));
         Scenes.Block("Ledge", new Vector2(-3, 1.7f), new Vector2(4, 1));
         Prisoner_LvRoom pri = Scenes.HubPrisoner(new Vector2(-3, 2.6f));
 
-        var followers = new List<Rigidbody2D>();
-        for (int i = 0; i < 3; i++)
-        {
-            GameObject go = Scenes.Inactive("Follower" + i);
-            go.transform.position = new Vector2(4 + i, -0.2f);
-            Rigidbody2D body = go.AddComponent<Rigidbody2D>();
-            go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.6f);
-            go.AddComponent<Animator>();
-            Follower follower = go.AddComponent<Follower>();
-            Scenes.Set(follower, "_whatIsGround", (LayerMask)(1 << Scenes.GroundLayer));
-            Scenes.Set(follower, "_followY", 2.5f);
-            go.SetActive(true);
-            // The hub's layers let followers pass through the player and each other.
-            followers.Add(body);
-            foreach (Rigidbody2D other in followers) Physics2D.IgnoreCollision(go.GetComponent<Collider2D>(), other == body ? pri.collider2D : other.GetComponent<Collider2D>());
-        }
+        List<Rigidbody2D> followers = Followers(pri);
 
         GameObject girl = Scenes.Inactive("NoteGirl");
         girl.transform.position = new Vector2(3, 0);
@@ -73,16 +57,7 @@ public class HubLifeTests : EngineTest
         Assert.InRange(x, 2.2f, 3.8f);
         foreach (Rigidbody2D f in followers) Assert.InRange(f.position.x, x - 0.8f, x + 0.8f);
 
-        // The player's jump starts a chain: each follower leaps one interval after the one ahead.
-        var leapt = new int[3];
-        EngineHost.PressButton("Jump");
-        for (int frame = 1; frame <= 60; frame++)
-        {
-            EngineHost.Step();
-            EngineHost.ReleaseButton("Jump");
-            for (int i = 0; i < 3; i++) if (leapt[i] == 0 && followers[i].velocity.y > 1) leapt[i] = frame;
-        }
-        Assert.True(leapt[0] > 0 && leapt[1] - leapt[0] >= 12 && leapt[2] - leapt[1] >= 12);
+        JumpsInAChain(followers);
         EngineHost.Step(60);
 
         // Down in range: she wakes and stands with page 0 of PARTNER; the player is held.
@@ -126,6 +101,51 @@ public class HubLifeTests : EngineTest
         EngineHost.SetAxis("Horizontal", 1);
         EngineHost.Step(10);
         Assert.True(pri.transform.position.x > x + 0.3f);
+
+        // A later visit: the followers of the first are gone, and the new ones jump in a chain again.
+        EngineHost.SetAxis("Horizontal", 0);
+        SceneManager.LoadScene("MainMenu");
+        Scenes.Managers();
+        Scenes.Block("Floor", new Vector2(0, -1), new Vector2(40, 1));
+        pri = Scenes.HubPrisoner(new Vector2(3, 0));
+        followers = Followers(pri);
+        EngineHost.Step(250);
+        JumpsInAChain(followers);
+    }
+
+    /// <summary>Three followers on the floor from x 4 that pass through the player and each other, as the hub's layers let them.</summary>
+    static List<Rigidbody2D> Followers(Prisoner_LvRoom pri)
+    {
+        var followers = new List<Rigidbody2D>();
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject go = Scenes.Inactive("Follower" + i);
+            go.transform.position = new Vector2(4 + i, -0.2f);
+            Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+            go.AddComponent<BoxCollider2D>().size = new Vector2(0.4f, 0.6f);
+            go.AddComponent<Animator>();
+            Follower follower = go.AddComponent<Follower>();
+            Scenes.Set(follower, "_whatIsGround", (LayerMask)(1 << Scenes.GroundLayer));
+            Scenes.Set(follower, "_followY", 2.5f);
+            go.SetActive(true);
+            followers.Add(body);
+            foreach (Rigidbody2D other in followers) Physics2D.IgnoreCollision(go.GetComponent<Collider2D>(), other == body ? pri.collider2D : other.GetComponent<Collider2D>());
+        }
+        return followers;
+    }
+
+    /// <summary>The player jumps: each follower leaps one interval after the one ahead.</summary>
+    static void JumpsInAChain(List<Rigidbody2D> followers)
+    {
+        var leapt = new int[3];
+        EngineHost.PressButton("Jump");
+        for (int frame = 1; frame <= 60; frame++)
+        {
+            EngineHost.Step();
+            EngineHost.ReleaseButton("Jump");
+            for (int i = 0; i < 3; i++) if (leapt[i] == 0 && followers[i].velocity.y > 1) leapt[i] = frame;
+        }
+        Assert.True(leapt[0] > 0 && leapt[1] - leapt[0] >= 12 && leapt[2] - leapt[1] >= 12);
     }
 
     static void Press(KeyCode key)

@@ -50,6 +50,16 @@ public class IdentityTests : EngineTest
         Assert.All(fronts, f => Assert.True(f.activeSelf));
         Assert.All(backs, b => Assert.False(b.activeSelf));
 
+        // A new card while the backs show turns the fronts up; the next press shows the backs again
+        button.ChangeCardType();
+        pri.DieWithWeapon();
+        EngineHost.Step(40);
+        fronts = Cards(card, "CardFront");
+        Assert.All(fronts, f => Assert.True(f.activeSelf));
+        button.ChangeCardType();
+        Assert.All(fronts, f => Assert.False(f.activeSelf));
+        Assert.True(backs[0].activeSelf);
+
         foreach (string name in RandomName.GetRandomName(6))
         {
             Assert.Equal(5, name.Length);

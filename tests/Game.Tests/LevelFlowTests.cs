@@ -217,6 +217,11 @@ public class LevelFlowTests : EngineTest, IDisposable
         Assert.Equal(State.NORMAL, Transition);
         EngineHost.Step(80);
         Assert.Equal(State.LOADING, Transition);
+
+        // Once a level is chosen the door reads no keys: Submit on the journal opens no picker
+        Press("Submit");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Object.FindObjectOfType<DisplayPad>().transform.Find("Pad").gameObject.activeSelf);
         EnterLoadedScene();
         Assert.Equal("S2-1", ActiveScene);
     }

@@ -101,18 +101,18 @@ public class TipTests : EngineTest
         Assert.InRange(Shown(first).color.a, 0.9f, 1f);
         Assert.InRange(guide.transform.position.x, -3.88f, -3.78f);
 
-        // Left and faded out, it never shows again.
-        Walk(1, 30);
-        EngineHost.Step(120);
-        Assert.InRange(Shown(first).color.a, 0f, 0.02f);
-        Walk(-1, 30);
-        EngineHost.Step(30);
-        Assert.InRange(Shown(first).color.a, 0f, 0.02f);
-
-        // The next tip shows and sends the guide on to point 2 (0.68).
-        Walk(1, 90);
+        // On into the next tip before the first has faded: the first hides at once, the next shows
+        // and sends the guide on to point 2 (0.68).
+        WalkUntil(1, () => Shown(second).color.a > 0);
+        Assert.Equal(0f, Shown(first).color.a);
         EngineHost.Step(100);
+        Assert.Equal(0f, Shown(first).color.a);
         Assert.True(Shown(second).color.a > 0.9f);
         Assert.InRange(guide.transform.position.x, 0.63f, 0.73f);
+
+        // Back in the first, which was left before: it never shows again.
+        Walk(-1, 90);
+        EngineHost.Step(30);
+        Assert.Equal(0f, Shown(first).color.a);
     }
 }
