@@ -124,13 +124,20 @@ public class StateManager
     }
 
     /// <summary>
-    /// Casts down from the bottom centre of the collider.
+    /// Casts down from both bottom corners of the collider, each moved inward by the grounded size
+    /// offset, so a prisoner half over an edge still stands; either hit grounds it.
     /// </summary>
     private bool CheckGrounded(Prisoner pri)
     {
         Bounds bounds = pri.collider2D.bounds;
-        Vector2 origin = new Vector2(bounds.center.x, bounds.min.y);
-        return Physics2D.Raycast(origin, Vector2.down, pri.Get_RaycastDistance(), pri.Get_WhatIsGrounded());
+        pri.raycastLeft = CastDown(pri, bounds.min.x - pri.Get_groundedSizeOff(), bounds.min.y);
+        pri.raycastRight = CastDown(pri, bounds.max.x + pri.Get_groundedSizeOff(), bounds.min.y);
+        return pri.raycastLeft || pri.raycastRight;
+    }
+
+    private RaycastHit2D CastDown(Prisoner pri, float x, float y)
+    {
+        return Physics2D.Raycast(new Vector2(x, y), Vector2.down, pri.Get_RaycastDistance(), pri.Get_WhatIsGrounded());
     }
 
     private void AirFixedUpdate(Prisoner pri, bool grounded)
@@ -236,6 +243,7 @@ public class StateManager
         pri.rigidbody2D.velocity = new Vector2(pri.rigidbody2D.velocity.x, pri.Get_jumpVelocity());
         pri.isJumping = true;
         SwitchNewState(pri, PrisonerStateEnum.AIR);
+        pri.frictionManager.SetFriction(PrisonerFrictionManager.FrictionState.AIR);
         pri.JumpEvent();
     }
     #endregion

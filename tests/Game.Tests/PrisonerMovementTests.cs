@@ -69,6 +69,19 @@ public class PrisonerMovementTests : EngineTest
     }
 
     [Fact]
+    public void StandsHalfOverAnEdgeAndJumpsIntoTheAirFriction()
+    {
+        // The floor ends at x 20: the centre is past it, half the body still on it
+        Prisoner pri = PrisonerLevel.Build<Control>(new Vector2(20.1f, 0.5f));
+        Assert.Equal(StateManager.PrisonerStateEnum.GROUND, pri.GetCurrentState());
+        Assert.Equal("Ground", pri.collider2D.sharedMaterial.name);
+        PrisonerLevel.Tap("Jump");
+        Assert.Equal(StateManager.PrisonerStateEnum.AIR, pri.GetCurrentState());
+        Assert.True(pri.rigidbody2D.velocity.y > 0);
+        Assert.Equal("Air", pri.collider2D.sharedMaterial.name);
+    }
+
+    [Fact]
     public void FallingPastTheDieVelocityWarnsThenKillsOnLanding()
     {
         // The door hangs 8 m above the floor
