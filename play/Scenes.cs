@@ -172,8 +172,8 @@ public static class Scenes
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.3f);
         SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
         PMSetting setting = go.AddComponent<PMSetting>();
-        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low"));
-        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High"));
+        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low") { friction = 0 });
+        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High") { friction = 1 });
         Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
         Corpse corpse = go.AddComponent<Corpse>();
         corpse.rigidbody2D = body;
@@ -207,8 +207,8 @@ public static class Scenes
         PrisonerMovingPath movingPath = path.AddComponent<PrisonerMovingPath>();
 
         PrisonerFrictionManager friction = go.AddComponent<PrisonerFrictionManager>();
-        Set(friction, "_airMaterial", new PhysicsMaterial2D("Air"));
-        Set(friction, "_groundMaterial", new PhysicsMaterial2D("Ground"));
+        Set(friction, "_airMaterial", new PhysicsMaterial2D("Air") { friction = 0 });
+        Set(friction, "_groundMaterial", new PhysicsMaterial2D("Ground") { friction = 0 });
         PrisonerTimeLog timeLog = go.AddComponent<PrisonerTimeLog>();
         Animator animator = go.AddComponent<Animator>();
         TPrisoner pri = go.AddComponent<TPrisoner>();
@@ -513,8 +513,8 @@ public static class Scenes
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.64f, 0.64f);
         SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
         PMSetting setting = go.AddComponent<PMSetting>();
-        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low"));
-        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High"));
+        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low") { friction = 0 });
+        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High") { friction = 1 });
         Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
         BoxTimeLog timeLog = go.AddComponent<BoxTimeLog>();
         TBox box = go.AddComponent<TBox>();

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine, which cannot be had here: plain axis-aligned 2D physics (gravity,
-// forces, push-out, contact and trigger messages, Raycast). No rotation, joints or friction are
-// simulated; joints and materials only hold their values, except that a joint
+// forces, push-out, friction under a resting body, contact and trigger messages, Raycast). No
+// rotation or joints are simulated; joints only hold their values, except that a joint
 // without enableCollision keeps its two bodies from colliding, as in the engine. Not the engine rebuilt.
 using System;
 using System.Collections.Generic;
@@ -28,6 +28,7 @@ namespace UnityEngine
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public RigidbodyConstraints2D constraints;
         public bool simulated = true;
+        public PhysicsMaterial2D sharedMaterial;
         [NonSerialized] internal Vector2 _force;
 
         public bool freezeRotation
@@ -188,6 +189,7 @@ namespace UnityEngine
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
         const float ContactSkin = 0.001f;
+        const float DefaultFriction = 0.4f;
         static readonly HashSet<(Collider2D, Collider2D)> _ignored = new HashSet<(Collider2D, Collider2D)>();
         static Dictionary<(Collider2D, Collider2D), bool> _contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
@@ -264,7 +266,7 @@ namespace UnityEngine
                 if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) rb.velocity.x = 0;
                 if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) rb.velocity.y = 0;
                 rb.transform.position += (Vector3)(rb.velocity * dt);
-                if (rb.bodyType == RigidbodyType2D.Dynamic) PushOut(rb, colliders);
+                if (rb.bodyType == RigidbodyType2D.Dynamic) PushOut(rb, colliders, dt);
             }
             SendContacts(colliders);
         }
@@ -284,7 +286,7 @@ namespace UnityEngine
             return false;
         }
 
-        static void PushOut(Rigidbody2D rb, List<Collider2D> colliders)
+        static void PushOut(Rigidbody2D rb, List<Collider2D> colliders, float dt)
         {
             foreach (Collider2D own in colliders.Where(c => !c.isTrigger && c.attachedRigidbody == rb))
             {
@@ -306,9 +308,31 @@ namespace UnityEngine
                         float dir = a.center.y < b.center.y ? -1 : 1;
                         rb.transform.position += new Vector3(0, dir * oy, 0);
                         if (rb.velocity.y * dir < 0) rb.velocity.y = 0;
+                        if (dir > 0) Rub(rb, own, other, dt);
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// A body resting on a collider loses horizontal speed relative to it by
+        /// μ·|gravity|·gravityScale·dt, never past zero; μ is the geometric mean of the two materials.
+        /// </summary>
+        static void Rub(Rigidbody2D rb, Collider2D own, Collider2D other, float dt)
+        {
+            Rigidbody2D under = other.attachedRigidbody;
+            float ground = under != null ? under.velocity.x : 0;
+            float slip = rb.velocity.x - ground;
+            float loss = (float)Math.Sqrt(Friction(own) * Friction(other)) * gravity.magnitude * rb.gravityScale * dt;
+            rb.velocity.x = ground + Math.Sign(slip) * Math.Max(Math.Abs(slip) - loss, 0);
+        }
+
+        /// <summary>The collider's material, else its body's, else the engine's default.</summary>
+        static float Friction(Collider2D c)
+        {
+            PhysicsMaterial2D material = c.sharedMaterial;
+            if (material == null && c.attachedRigidbody != null) material = c.attachedRigidbody.sharedMaterial;
+            return material != null ? material.friction : DefaultFriction;
         }
 
         static void SendContacts(List<Collider2D> colliders)

@@ -55,6 +55,13 @@ public class PrisonerDeathTests : EngineTest
         Assert.NotSame(firstCard, pri.prisonerNameText);
         Assert.False(string.IsNullOrEmpty(pri.prisonerNameText.text));
         Assert.Single(Object.FindObjectsOfType<Corpse>());
+
+        // The corpse has come to rest beside the spear (x 3), and the new prisoner stands on it
+        Assert.Equal(0f, corpse.rigidbody2D.velocity.x);
+        Assert.InRange(corpse.transform.position.x, 3.2f, 4f);
+        pri.transform.position = corpse.transform.position + new Vector3(0.3f, 1);
+        Assert.True(PrisonerLevel.StepUntil(pri, StateManager.PrisonerStateEnum.GROUND) > 0);
+        Assert.Contains(corpse.gameObject, pri.StandOnObject);
     }
 
     [Fact]
