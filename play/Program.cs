@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -138,7 +139,7 @@ public static class Program
         }
     }
 
-    /// <summary>Scene, transition, prisoner, deaths (the HUD's digits), pause, time mode, narration.</summary>
+    /// <summary>Scene, transition, prisoner, deaths (the HUD's digits), pause menu, time mode, narration.</summary>
     static string Status()
     {
         CultureInfo c = CultureInfo.InvariantCulture;
@@ -153,8 +154,20 @@ public static class Program
         string narration = typewriter ? typewriter.text.text : "";
         return string.Format(c, "t={0:0.00} scene={1} transition={2} prisoner={3} deaths={4} paused={5} time={6} narration=\"{7}\"",
             Time.time, scene, transition ? transition.GetTransitionState().ToString() : "none", who, Deaths(),
-            UnityEngine.Object.FindObjectOfType<PauseMenu>() ? "yes" : "no", time ? time.GetLoadState().ToString() : "none",
+            Paused(), time ? time.GetLoadState().ToString() : "none",
             narration);
+    }
+
+    /// <summary>"no", or while the pause menu is open its selected control and value (slider value, toggle on/off).</summary>
+    static string Paused()
+    {
+        if (!UnityEngine.Object.FindObjectOfType<PauseMenu>()) return "no";
+        GameObject selected = EventSystem.current.currentSelectedGameObject;
+        if (!selected) return "yes";
+        Slider slider = selected.GetComponent<Slider>();
+        Toggle toggle = selected.GetComponent<Toggle>();
+        if (slider) return string.Format(CultureInfo.InvariantCulture, "{0}:{1:0.00}", selected.name, slider.value);
+        return toggle ? selected.name + (toggle.isOn ? ":on" : ":off") : selected.name;
     }
 
     /// <summary>The death count as the HUD shows it: the tens digit when shown, then the units.</summary>

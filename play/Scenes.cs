@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Com.LuisPedroFonseca.ProCamera2D;
 
@@ -101,17 +103,40 @@ public static class Scenes
         return hud;
     }
 
-    /// <summary>The pause menu prefab: continue, music and SFX sliders, mute and path toggles, return, marks.</summary>
+    /// <summary>
+    /// The pause menu prefab: continue, music and SFX sliders, mute and path toggles, return, marks;
+    /// wired as its inspector would be (each control's event calls its handler, Up/Down walk the list).
+    /// </summary>
     public static PauseMenu PauseMenuPrefab()
     {
         GameObject go = Inactive("PauseMenu");
         PauseMenu menu = go.AddComponent<PauseMenu>();
-        Set(menu, "_continueButton", UIChild("Continue", go.transform).AddComponent<Button>());
-        Set(menu, "_musicSlider", UIChild("BGM_Slider", go.transform).AddComponent<Slider>());
-        Set(menu, "_sfxSlider", UIChild("SFX_Slider", go.transform).AddComponent<Slider>());
-        Set(menu, "_muteToggle", UIChild("Mute_Toggle", go.transform).AddComponent<Toggle>());
-        Set(menu, "_showPathToggle", UIChild("Path_Toggle", go.transform).AddComponent<Toggle>());
-        Set(menu, "_returnButton", UIChild("Return", go.transform).AddComponent<Button>());
+        Button continueButton = UIChild("Continue", go.transform).AddComponent<Button>();
+        Slider music = UIChild("BGM_Slider", go.transform).AddComponent<Slider>();
+        Slider sfx = UIChild("SFX_Slider", go.transform).AddComponent<Slider>();
+        Toggle mute = UIChild("Mute_Toggle", go.transform).AddComponent<Toggle>();
+        Toggle path = UIChild("Path_Toggle", go.transform).AddComponent<Toggle>();
+        Button returnButton = UIChild("Return", go.transform).AddComponent<Button>();
+        var controls = new (Selectable control, string field, UnityEventBase changed, string handler)[]
+        {
+            (continueButton, "_continueButton", continueButton.onClick, "ContinueButton"),
+            (music, "_musicSlider", music.onValueChanged, "SetMusicVolume"),
+            (sfx, "_sfxSlider", sfx.onValueChanged, "SetSFXVolume"),
+            (mute, "_muteToggle", mute.onValueChanged, "SetMute"),
+            (path, "_showPathToggle", path.onValueChanged, "SetShowPath"),
+            (returnButton, "_returnButton", returnButton.onClick, "ReturnMainMenuButton"),
+        };
+        for (int i = 0; i < controls.Length; i++)
+        {
+            Set(menu, controls[i].field, controls[i].control);
+            EngineHost.AddPersistentCall(controls[i].changed, menu, controls[i].handler);
+            controls[i].control.navigation = new Navigation
+            {
+                mode = Navigation.Mode.Explicit,
+                selectOnUp = i > 0 ? controls[i - 1].control : null,
+                selectOnDown = i + 1 < controls.Length ? controls[i + 1].control : null,
+            };
+        }
         foreach (string mark in new[] { "bgm", "sfx", "mute", "path" })
         {
             Set(menu, "_" + mark + "Mark", UIChild(mark + "Mark", go.transform).AddComponent<Image>());
@@ -123,14 +148,15 @@ public static class Scenes
     }
 
     /// <summary>
-    /// What every scene holds: the "Scene" root, an AudioListener, the HUD, the level manager, the
-    /// time manager and the game manager with its pause menu; the AudioSystem and TransitionScene
-    /// are made once and kept across scenes.
+    /// What every scene holds: the "Scene" root, an AudioListener, the EventSystem, the HUD, the
+    /// level manager, the time manager and the game manager with its pause menu; the AudioSystem
+    /// and TransitionScene are made once and kept across scenes.
     /// </summary>
     public static void Managers()
     {
         new GameObject("Scene");
         new GameObject("AudioListener").AddComponent<AudioListener>();
+        new GameObject("EventSystem").AddComponent<EventSystem>();
         if (!AudioSystem.GetInstance()) Audio();
         if (!TransitionScene.GetInstance()) new GameObject("TransitionScene").AddComponent<TransitionScene>();
         Hud();

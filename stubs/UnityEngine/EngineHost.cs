@@ -135,7 +135,12 @@ namespace UnityEngine
         public static void ReleaseKey(KeyCode key) { Input.Release("key:" + key); }
         public static void PressButton(string button) { Input.Press("button:" + button); }
         public static void ReleaseButton(string button) { Input.Release("button:" + button); }
-        public static void SetAxis(string axis, float value) { Input._axes[axis] = value; }
+        public static void SetAxis(string axis, float value)
+        {
+            // Going from rest, or to the other side, is a new press (the UI's moves use it).
+            if (value != 0 && Math.Sign(value) != Math.Sign(Input.GetAxis(axis))) Input._axisPresses[axis] = Math.Sign(value);
+            Input._axes[axis] = value;
+        }
         public static void PressMouseButton(int button) { Input.Press("mouse:" + button); Input.Release("mouse:" + button); }
 
         /// <summary>Turns a root built inactive, and all under it, into an asset that is never found or updated.</summary>
@@ -157,6 +162,12 @@ namespace UnityEngine
                 }
             }
             throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>Adds a persistent call (target, method name) to an event, as the inspector's wiring stores it.</summary>
+        public static void AddPersistentCall(Events.UnityEventBase e, Object target, string methodName)
+        {
+            e._calls.Add(new Events.PersistentCall { _target = target, _methodName = methodName });
         }
 
         /// <summary>Destroys every object and clears prefs, input, selection, ignored pairs, time and the scene.</summary>
@@ -194,6 +205,7 @@ namespace UnityEngine
         static readonly HashSet<string> _down = new HashSet<string>();
         static readonly HashSet<string> _up = new HashSet<string>();
         internal static readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
+        internal static readonly Dictionary<string, int> _axisPresses = new Dictionary<string, int>();
 
         internal static void Press(string id)
         {
@@ -209,6 +221,7 @@ namespace UnityEngine
         {
             _down.Clear();
             _up.Clear();
+            _axisPresses.Clear();
         }
 
         internal static void ClearAll()
@@ -237,6 +250,13 @@ namespace UnityEngine
         public static float GetAxisRaw(string name)
         {
             return GetAxis(name);
+        }
+
+        /// <summary>The side (-1 or 1) of an axis pressed anew this frame, else 0.</summary>
+        internal static int AxisPress(string name)
+        {
+            int side;
+            return _axisPresses.TryGetValue(name, out side) ? side : 0;
         }
     }
 

@@ -232,7 +232,13 @@ namespace UnityEngine
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
             Type t = value.GetType();
-            if (t.IsValueType || value is string) return value;
+            if (t.IsPrimitive || t.IsEnum || value is string) return value;
+            if (t.IsValueType)
+            {
+                // A struct is copied whole, with its references remapped (Navigation's selectables).
+                foreach (FieldInfo f in t.GetFields(Flags)) f.SetValue(value, CopyValue(f.GetValue(value), map));
+                return value;
+            }
             if (value is Array a)
             {
                 Array copy = Array.CreateInstance(t.GetElementType(), a.Length);

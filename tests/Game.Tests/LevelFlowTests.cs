@@ -68,6 +68,17 @@ public class LevelFlowTests : EngineTest, IDisposable
         EngineHost.Step();
     }
 
+    /// <summary>Presses an axis to one side for a frame, the given number of times.</summary>
+    private static void Move(string axis, float side, int times = 1)
+    {
+        for (int i = 0; i < times; i++)
+        {
+            EngineHost.SetAxis(axis, side);
+            EngineHost.Step();
+            EngineHost.SetAxis(axis, 0);
+        }
+    }
+
     private static State Transition => TransitionScene.GetInstance().GetTransitionState();
 
     private static string ActiveScene => SceneManager.GetActiveScene().name;
@@ -109,42 +120,46 @@ public class LevelFlowTests : EngineTest, IDisposable
         Assert.False(pri.control.enabled);
         Assert.Equal(0.5f, bgm.volume);
 
-        Part<Slider>(menu, "SFX_Slider").Select();
+        Move("Vertical", -1);
+        Move("Horizontal", -1, 2);
+        Move("Vertical", -1);
         Assert.Equal("sfxSelect", Part<Image>(menu, "sfxMark").sprite.name);
         Assert.Equal("bgmNormal", Part<Image>(menu, "bgmMark").sprite.name);
         Assert.Equal("UI_MOVE", ui.clip.name);
         Assert.True(ui.isPlaying);
 
-        Part<Slider>(menu, "BGM_Slider").value = 0.3f;
-        menu.SetMusicVolume();
-        Part<Slider>(menu, "SFX_Slider").value = 0.6f;
-        menu.SetSFXVolume();
-        Part<Toggle>(menu, "Path_Toggle").isOn = true;
-        menu.SetShowPath();
-        Assert.Equal(0.3f, PlayerPrefs.GetFloat("MusicVolume"));
-        Assert.Equal(0.6f, PlayerPrefs.GetFloat("SFXVolume"));
+        Move("Horizontal", -1);
+        Move("Vertical", -1, 2);
+        Press("Submit");
+        Assert.Equal(0.8f, PlayerPrefs.GetFloat("MusicVolume"), 4);
+        Assert.Equal(0.9f, PlayerPrefs.GetFloat("SFXVolume"), 4);
         Assert.Equal(1, PlayerPrefs.GetInt("ShowPath"));
         Assert.True(Prisoner.IsShowMovingPath);
         Assert.Equal(0.5f, bgm.volume);
 
-        Press("Cancel");
+        Move("Vertical", 1, 4);
+        Press("Submit");
         Assert.Null(Object.FindObjectOfType<PauseMenu>());
         Assert.Equal(1f, Time.timeScale);
         Assert.True(pri.control.enabled);
-        Assert.Equal(0.3f, bgm.volume);
-        Assert.Equal(0.6f, ui.volume);
+        Assert.Equal(0.8f, bgm.volume, 4);
+        Assert.Equal(0.9f, ui.volume, 4);
 
         Press("Pause");
         menu = Object.FindObjectOfType<PauseMenu>();
-        Assert.Equal(0.3f, Part<Slider>(menu, "BGM_Slider").value);
-        Assert.Equal(0.6f, Part<Slider>(menu, "SFX_Slider").value);
+        Assert.Equal(0.8f, Part<Slider>(menu, "BGM_Slider").value, 4);
+        Assert.Equal(0.9f, Part<Slider>(menu, "SFX_Slider").value, 4);
         Assert.True(Part<Toggle>(menu, "Path_Toggle").isOn);
-        Part<Toggle>(menu, "Mute_Toggle").isOn = true;
-        menu.SetMute();
+        Move("Vertical", -1, 3);
+        Press("Submit");
         Assert.Equal(1, PlayerPrefs.GetInt("Mute"));
         Assert.Equal(0f, bgm.volume);
 
-        menu.ReturnMainMenuButton();
+        Press("Cancel");
+        Assert.Null(Object.FindObjectOfType<PauseMenu>());
+        Press("Pause");
+        Move("Vertical", -1, 5);
+        Press("Submit");
         Assert.Equal(1f, Time.timeScale);
         EnterLoadedScene();
         Assert.Equal("MainMenu", ActiveScene);
