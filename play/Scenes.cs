@@ -188,6 +188,16 @@ public static class Scenes
 
     #region Prisoner
 
+    /// <summary>A PMSetting with high friction 1 and low 0, finding the ground layer.</summary>
+    static PMSetting FrictionSetting(GameObject go)
+    {
+        PMSetting setting = go.AddComponent<PMSetting>();
+        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low") { friction = 0 });
+        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High") { friction = 1 });
+        Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
+        return setting;
+    }
+
     /// <summary>The corpse prefab: a body with a box collider, a sprite child and its PMSetting.</summary>
     public static Corpse CorpsePrefab()
     {
@@ -197,10 +207,7 @@ public static class Scenes
         Rigidbody2D body = go.AddComponent<Rigidbody2D>();
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.3f);
         SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
-        PMSetting setting = go.AddComponent<PMSetting>();
-        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low") { friction = 0 });
-        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High") { friction = 1 });
-        Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
+        PMSetting setting = FrictionSetting(go);
         Corpse corpse = go.AddComponent<Corpse>();
         corpse.rigidbody2D = body;
         corpse.spriteRenderer = sprite;
@@ -538,10 +545,7 @@ public static class Scenes
         Rigidbody2D body = go.AddComponent<Rigidbody2D>();
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.64f, 0.64f);
         SpriteRenderer sprite = Child("Sprite", go.transform).AddComponent<SpriteRenderer>();
-        PMSetting setting = go.AddComponent<PMSetting>();
-        Set(setting, "_lowFrictionMaterial", new PhysicsMaterial2D("Low") { friction = 0 });
-        Set(setting, "_highFrictionMaterial", new PhysicsMaterial2D("High") { friction = 1 });
-        Set(setting, "_whatIsGround", (LayerMask)(1 << GroundLayer));
+        PMSetting setting = FrictionSetting(go);
         BoxTimeLog timeLog = go.AddComponent<BoxTimeLog>();
         TBox box = go.AddComponent<TBox>();
         box.spriteRenderer = sprite;

@@ -18,6 +18,19 @@ public class BoxTests : EngineTest
         return Scenes.PrisonerPrefab<Prisoner, Control>(Scenes.CorpsePrefab());
     }
 
+    /// <summary>Ice boxes side by side from x 2, breaking in 0.5 s, named apart so a break spreads.</summary>
+    static DestroyIceBox[] IceRow(int count)
+    {
+        DestroyIceBox[] ice = new DestroyIceBox[count];
+        for (int i = 0; i < count; i++)
+        {
+            ice[i] = Scenes.BreakableBox<DestroyIceBox>(new Vector2(2 + 0.64f * i, -0.18f));
+            Scenes.Set(ice[i], "_destroyTime", 0.5f);
+            ice[i].name = "DestroyIceBox (" + i + ")";
+        }
+        return ice;
+    }
+
     [Fact]
     public void PlayerOnABoxShakesItThenItBreaksIntoDebrisAndDropsTheRail()
     {
@@ -73,13 +86,7 @@ public class BoxTests : EngineTest
     {
         Level();
         AutoDestroyBox auto = Scenes.BreakableBox<AutoDestroyBox>(new Vector2(-3, -0.18f));
-        DestroyIceBox[] ice = new DestroyIceBox[3];
-        for (int i = 0; i < 3; i++)
-        {
-            ice[i] = Scenes.BreakableBox<DestroyIceBox>(new Vector2(2 + 0.64f * i, -0.18f));
-            Scenes.Set(ice[i], "_destroyTime", 0.5f);
-            ice[i].name = "DestroyIceBox (" + i + ")";
-        }
+        DestroyIceBox[] ice = IceRow(3);
         InflammableBox inflammable = Scenes.BreakableBox<InflammableBox>(new Vector2(-6, -0.18f));
         Scenes.Set(inflammable, "_destroyTime", 0.5f);
 
@@ -131,13 +138,7 @@ public class BoxTests : EngineTest
             Scenes.Managers();
             if (!LoadingUI.instance) Scenes.LoadingScreen();
             Scenes.Block("Floor", new Vector2(0, -1), new Vector2(40, 1));
-            DestroyIceBox[] ice = new DestroyIceBox[2];
-            for (int i = 0; i < 2; i++)
-            {
-                ice[i] = Scenes.BreakableBox<DestroyIceBox>(new Vector2(2 + 0.64f * i, -0.18f));
-                Scenes.Set(ice[i], "_destroyTime", 0.5f);
-                ice[i].name = "DestroyIceBox (" + i + ")";
-            }
+            DestroyIceBox[] ice = IceRow(2);
             Scenes.Door(new Vector2(0, 0.5f), PrisonerPrefab());
             EngineHost.Step(30);
             WalkUntil(1, () => ice[0].isStartDestroy);
