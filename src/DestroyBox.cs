@@ -281,7 +281,6 @@ public class DestroyBox : Box {
             // 背景或本方块都会被移除
             if (_pri.StandOnObject[i].name == "Scene" || _pri.StandOnObject[i] == this.gameObject) {
                 _pri.StandOnObject.RemoveAt(i);
-                break;
             }
         }
         

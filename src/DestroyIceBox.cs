@@ -106,7 +106,7 @@ public class DestroyIceBox : DestroyBox {
             float ver = Mathf.Abs(nextPos.y - transform.position.y);
 
             // 符合摧毁条件
-            if (AIceBoxes[i].gameObject.name != gameObject.name 
+            if (AIceBoxes[i].gameObject != gameObject 
                 && (hor <= _chainDestroyDistance && ver <= _chainDestroyDistance - _chainDestroyDistanceOffset)
             || (hor <= _chainDestroyDistance - _chainDestroyDistanceOffset && ver <= _chainDestroyDistance)) {
                 // Only boxes not yet marked, breaking or broken are marked, so each box is set off

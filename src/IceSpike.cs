@@ -176,7 +176,7 @@ public class IceSpike:TransformTimeLog
     {
         Vector2 spearPos=_spearBackTransform.position;
 
-        for(int i=0;i<_corpseList.Count;i++)
+        for(int i=_corpseList.Count-1;i>=0;i--)
         {
             Vector2 corpsePos=_corpseList[i].transform.position;
 
@@ -196,7 +196,7 @@ public class IceSpike:TransformTimeLog
     {
         Vector2 spearPos=_spearBackTransform.position;
 
-        for(int i=0;i<_wallPosList.Count;i++)
+        for(int i=_wallPosList.Count-1;i>=0;i--)
         {
             Vector2 wallPos=_wallPosList[i];
             bool isThroughOutWall=false;

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Only a corpse in FIRE_RUN state can break this box; any other collider, including one without a
-/// Corpse, is refused before the base checks run.
+/// Corpse, and a break set off by a neighbouring box (no collider) are refused before the base
+/// checks run.
 /// </summary>
 public class InflammableBox : DestroyIceBox {
     /// <summary>
@@ -11,7 +12,7 @@ public class InflammableBox : DestroyIceBox {
     /// <param name="collider">碰撞体</param>
     /// <returns>能否摧毁碰撞体</returns>
     protected override bool CanDestroy(Collider2D collider) {
-        Corpse corpse = collider.GetComponent<Corpse>();
+        Corpse corpse = collider ? collider.GetComponent<Corpse>() : null;
         if (corpse && corpse.Get_corpsesState() == Corpse.CorpseState.FIRE_RUN) {
             return base.CanDestroy(collider);
         }

@@ -18,7 +18,7 @@ public class BoxTests : EngineTest
         return Scenes.PrisonerPrefab<Prisoner, Control>(Scenes.CorpsePrefab());
     }
 
-    /// <summary>Ice boxes side by side from x 2, breaking in 0.5 s, named apart so a break spreads.</summary>
+    /// <summary>Ice boxes side by side from x 2, breaking in 0.5 s, one name as from one prefab.</summary>
     static DestroyIceBox[] IceRow(int count)
     {
         DestroyIceBox[] ice = new DestroyIceBox[count];
@@ -26,7 +26,6 @@ public class BoxTests : EngineTest
         {
             ice[i] = Scenes.BreakableBox<DestroyIceBox>(new Vector2(2 + 0.64f * i, -0.18f));
             Scenes.Set(ice[i], "_destroyTime", 0.5f);
-            ice[i].name = "DestroyIceBox (" + i + ")";
         }
         return ice;
     }
@@ -87,6 +86,7 @@ public class BoxTests : EngineTest
         Level();
         AutoDestroyBox auto = Scenes.BreakableBox<AutoDestroyBox>(new Vector2(-3, -0.18f));
         DestroyIceBox[] ice = IceRow(3);
+        InflammableBox besideIce = Scenes.BreakableBox<InflammableBox>(new Vector2(3.92f, -0.18f));
         InflammableBox inflammable = Scenes.BreakableBox<InflammableBox>(new Vector2(-6, -0.18f));
         Scenes.Set(inflammable, "_destroyTime", 0.5f);
 
@@ -116,6 +116,14 @@ public class BoxTests : EngineTest
         Assert.False(ice[2].collider2D.enabled);
         Assert.True(auto.isDestroyed);
         Assert.True(Playing(auto.gameObject, EventBase.EventType.BOX_BREAK));
+        // The chain reaches the inflammable box beside the ice: it neither burns nor throws
+        System.IO.TextWriter stderr = System.Console.Error;
+        System.IO.StringWriter errors = new System.IO.StringWriter();
+        System.Console.SetError(errors);
+        EngineHost.Step(20);
+        System.Console.SetError(stderr);
+        Assert.Equal("", errors.ToString());
+        Assert.True(besideIce.collider2D.enabled);
 
         WalkUntil(-1, () => pri.transform.position.x < -5f);
         EngineHost.SetAxis("Horizontal", -1);
@@ -127,6 +135,24 @@ public class BoxTests : EngineTest
         Assert.Equal(Corpse.CorpseState.FIRE_RUN, corpse.Get_corpsesState());
         Assert.False(inflammable.collider2D.enabled);
         Assert.True(Playing(inflammable.gameObject, EventBase.EventType.ICE_BREAK));
+    }
+
+    [Fact]
+    public void ABreakingBoxTakesItselfAndTheSceneOffTheStandOnList()
+    {
+        Level();
+        DestroyBox box = Scenes.BreakableBox<DestroyBox>(new Vector2(0, -0.18f));
+        Scenes.Set(box, "_destroyTime", 0.5f);
+        Scenes.Block("Scene", new Vector2(1, -0.18f), new Vector2(1.36f, 0.64f));
+        Scenes.Door(new Vector2(0.3f, 1.2f), PrisonerPrefab());
+        for (int i = 0; i < 100 && !box.isStartDestroy; i++) EngineHost.Step();
+        Prisoner pri = Object.FindObjectOfType<Prisoner>();
+        Assert.Equal(2, pri.StandOnObject.Count);
+        // Read at the break, before the disabled collider's contact exit reaches the prisoner
+        int listedAtBreak = -1;
+        box.breakEvent += (sender, type) => listedAtBreak = pri.StandOnObject.Count;
+        EngineHost.Step(40);
+        Assert.Equal(0, listedAtBreak);
     }
 
     [Fact]
