@@ -95,8 +95,8 @@ public class Control : MonoBehaviour
 
     /// <summary>
     /// Jump buffer: a press stays live for jumpBtnSaveTime seconds, so with 0.3 a press 0.2s before
-    /// landing still jumps. Runs from both Update and FixedUpdate, so the timer advances by both
-    /// frame steps.
+    /// landing still jumps. Runs from both Update and FixedUpdate; only the physics step advances
+    /// the timer, so each step's time counts once.
     /// </summary>
     protected void JumpBtnUpdate()
     {
@@ -108,7 +108,7 @@ public class Control : MonoBehaviour
         }
         else
         {
-            _timer += Time.deltaTime;
+            if (Time.inFixedTimeStep) _timer += Time.deltaTime;
             if (_timer >= jumpBtnSaveTime)
             {
                 _jumpButtonDown = false;

@@ -639,10 +639,11 @@ public class Prisoner : MonoBehaviour
 
     /// <summary>
     /// With no liquid given, or the same liquid as the current one, the stored liquid is cleared;
-    /// leaving another liquid keeps the current one.
+    /// leaving another liquid keeps the prisoner in the current one.
     /// </summary>
     public virtual void ExitWater(FakeLiquid liquid = null)
     {
+        if (liquid && _fakeLiquid && _fakeLiquid != liquid) return;
         RandomIdleAnimation();
 
         _isInWater = false;
@@ -664,13 +665,10 @@ public class Prisoner : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// _isInWindZone is not set here, only cleared on exit, so Get_isInWindZone only reads true if
-    /// something else sets it.
-    /// </summary>
     public virtual void EnterWindZone()
     {
         Debug.Log("Enter Wind Zone");
+        _isInWindZone = true;
         animator.SetBool("isWindZone", true);
     }
 
@@ -812,13 +810,14 @@ public class Prisoner : MonoBehaviour
         animator.SetFloat("IdleState", idleAnimation);
     }
 
+    private Coroutine _dryCoroutine;
+
     public void Damp()
     {
         _isDamp = true;
-        // Dry() makes a new enumerator, so StopCoroutine does not stop the one running; an earlier
-        // Dry still clears _isDamp on its own timer.
-        StopCoroutine(Dry());
-        StartCoroutine(Dry());
+        // The earlier Dry is stopped, so the dry time starts again from this damping.
+        if (_dryCoroutine != null) StopCoroutine(_dryCoroutine);
+        _dryCoroutine = StartCoroutine(Dry());
     }
 
     IEnumerator Dry()

@@ -30,9 +30,11 @@ namespace UnityEngine
             {
                 _fixedAccumulator -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
+                Time.inFixedTimeStep = true;
                 ForEachBehaviour(mb => Messages.Send(mb, "FixedUpdate"));
                 Physics2D.Simulate(Time.fixedDeltaTime);
                 ForEachCoroutine(Coroutine.Phase.Fixed);
+                Time.inFixedTimeStep = false;
             }
             Time.deltaTime = scaled;
             ForEachBehaviour(mb => Messages.Send(mb, "Update"));
@@ -196,6 +198,8 @@ namespace UnityEngine
         public static float deltaTime;
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
+        /// <summary>True while the fixed step (FixedUpdate, physics, fixed coroutines) runs.</summary>
+        public static bool inFixedTimeStep;
         public static int frameCount;
     }
 

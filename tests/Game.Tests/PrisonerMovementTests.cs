@@ -64,8 +64,20 @@ public class PrisonerMovementTests : EngineTest
 
         // Pressed 0.1 s before landing: jumps again on landing, once
         Assert.Equal(2, Jumps(pri, airFrames - 5, 3 * airFrames));
-        // Pressed 0.3 s before landing: the press has run out
-        Assert.Equal(1, Jumps(pri, airFrames - 15, 3 * airFrames));
+        // Pressed 0.2 s before landing: still within the 0.3 s buffer
+        Assert.Equal(2, Jumps(pri, airFrames - 10, 3 * airFrames));
+        // Pressed 0.4 s before landing: the press has run out
+        Assert.Equal(1, Jumps(pri, airFrames - 20, 3 * airFrames));
+    }
+
+    [Fact]
+    public void EntersAndLeavesAWindZone()
+    {
+        Prisoner pri = PrisonerLevel.Build<Control>(new Vector2(0, 0.5f));
+        pri.EnterWindZone();
+        Assert.True(pri.Get_isInWindZone());
+        pri.ExitWindZone();
+        Assert.False(pri.Get_isInWindZone());
     }
 
     [Fact]
