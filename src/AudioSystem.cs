@@ -120,9 +120,9 @@ public class AudioSystem : MonoBehaviour {
     #region Public方法
     // 播放音频
     public void Play(GameObject target, EventBase.EventType eventType){
-        // Passes the sfx volume as the pitch argument; only SNOW_BALL reads that pitch, all other
-        // object sounds force pitch 1 and UI sounds use their own default.
-        Play(target, eventType, _sfxVolume);
+        // Passes the normal pitch 1; only SNOW_BALL reads that pitch, all other object sounds force
+        // pitch 1 and UI sounds use their own default.
+        Play(target, eventType, 1);
     }
     // 播放音频
     /// <summary>
@@ -447,6 +447,7 @@ public class AudioSystem : MonoBehaviour {
     /// <param name="isMute">是否静音</param>
     /// </summary>
     public void SetVolume(float bgmV, float sfxV, bool isMute){
+        _isMute = isMute;
         // Mute is applied as zero volume, so the stored volumes become 0 and the previous levels
         // are not kept here.
         if(isMute == true){

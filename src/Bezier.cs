@@ -18,7 +18,7 @@ public class Bezier : MonoBehaviour {
     [Tooltip("四个节点")]
     [SerializeField] private List<Transform> _controlPoints = new List<Transform>(); // 有效节点
 
-    [Tooltip("绘制节点数")]
+    [Tooltip("绘制段数")]
     [SerializeField] private int _segmentNum = 100;
 
     [Tooltip("绘制宽度")]
@@ -64,7 +64,7 @@ public class Bezier : MonoBehaviour {
     /// </summary>
     void DrawCurve() {
         // 最终位置
-        for (int i = 0; i < _segmentNum; i++) {
+        for (int i = 0; i <= _segmentNum; i++) {
             // 每次绘制循环，获取当前的插值数（插值：两个数之间等距的n个数）
             float t = (float)i / (float)_segmentNum;
             Vector2 pixel = new Vector2();

@@ -65,9 +65,6 @@ public class GameText : MonoBehaviour
                     startChangePlayerName = false;
                     newPlayerName = null;
                     hasChangedPlayerName = false;
-                    // Starts another name change as soon as this one ends, so the name keeps
-                    // cycling while the scene runs.
-                    ChangeText(TextType.PLAYER_NAME, "演示多句转换,上一帧时间：" + Time.deltaTime);
                 }
             }
         }
@@ -101,7 +98,8 @@ public class GameText : MonoBehaviour
     }
 
     /// <summary>
-    /// A new string given mid-fade replaces the pending one without restarting the fade.
+    /// A new string given during the fade-out replaces the pending one; given during the fade-in,
+    /// it fades the text out again to swap it in.
     /// </summary>
     public void ChangeText(TextType type, string str)
     {
@@ -121,17 +119,20 @@ public class GameText : MonoBehaviour
     {
         newPlayerName = str;
         startChangePlayerName = true;
+        hasChangedPlayerName = false;
     }
 
     private void ChangeDialogue(string str)
     {
         newDialogue = str;
         startChangeDialogue = true;        
+        hasChangedDialogue = false;
+        // The new line gets its full display time.
+        disappearTimer = 0;
     }
 
     /// <summary>
-    /// disappearTimer is reset only once alpha reaches zero, so a new line started during the
-    /// fade-out keeps the timer it has already built up.
+    /// disappearTimer is reset once alpha reaches zero and when a new line is started.
     /// </summary>
     private void CloseDialogue()
     {

@@ -50,7 +50,9 @@ public class GuiderTip : SpriteTip {
             SwitchState (TipState.NONE);
             return;
         }
-        // Hide every other guider tip so only this one shows.
+        // Hide every other guider tip so only this one shows; destroyed tips (of an earlier scene,
+        // say) leave the list first.
+        GUIDER_TIP_LIST.RemoveAll (tip => !tip);
         for (int i = 0; i < GUIDER_TIP_LIST.Count; i++) {
             if (GUIDER_TIP_LIST[i] != this) {
                 GUIDER_TIP_LIST[i].SwitchState (TipState.IDLE);

@@ -172,7 +172,7 @@ public class LevelInformation
 
     private void GetLevelStateFromPrefs()
     {
-        if (_levelName == string.Empty)
+        if (string.IsNullOrEmpty(_levelName))
         {
             Debug.Log("Can't get level state because level name is null.");
             return;

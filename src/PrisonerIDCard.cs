@@ -61,10 +61,10 @@ public class PrisonerIDCard : MonoBehaviour
     }
 
     public bool UnlockCardBack() {
-        // Text content takes priority. When there is no text, the image count sets the limit. When
-        // both are empty, there is no limit, and AddCardBack would then index an empty array.
+        // Text content takes priority. When there is no text, the image count sets the limit, so
+        // when both are empty nothing unlocks.
         if((_cardBackTextContent.Length != 0 && _unlockCardsBackCount == _cardBackTextContent.Length) || 
-            (_cardBackImageContent.Length != 0 && _unlockCardsBackCount == _cardBackImageContent.Length)) {
+            (_cardBackTextContent.Length == 0 && _unlockCardsBackCount == _cardBackImageContent.Length)) {
             return false;
         }
         else {

@@ -72,7 +72,7 @@ public class ProCameraScript : MonoBehaviour {
     /// 时间倍率目标值
     /// </summary>
     [Tooltip("时间倍率目标值（越小时间越慢）")]
-    [SerializeField] [Range(0, 1)] private float _deathTimeScale;
+    [SerializeField] [Range(0, 1)] private float _deathTimeScale = 0.2f;
 
     /// <summary>
     /// 变焦的工具
@@ -181,8 +181,8 @@ public class ProCameraScript : MonoBehaviour {
     /// </summary>
     public void AddCameraTarget(GameObject target) {
         // Targets already on the camera are skipped. SINGLE puts the target on the camera at once
-        // and keeps only the latest one; MULTI only stores it, and the stored list goes back on
-        // the camera when a death effect ends.
+        // and keeps only the latest one; MULTI adds it beside the others and stores it, and the
+        // stored list goes back on the camera when a death effect ends.
         switch (_followFunctionType) {
             case followFunctionType.NONE: {
                     break;
@@ -191,6 +191,7 @@ public class ProCameraScript : MonoBehaviour {
                     if (ProCamera2D.Instance.GetCameraTarget(target.transform) != null) {
                         return;
                     }
+                    ProCamera2D.Instance.RemoveAllCameraTargets(0f);
                     ProCamera2D.Instance.AddCameraTarget(target.transform);
                     _tempTarget = target;
                     if (_proCamera2DZoomToFitTargets) {
@@ -202,6 +203,7 @@ public class ProCameraScript : MonoBehaviour {
                     if (ProCamera2D.Instance.GetCameraTarget(target.transform) != null) {
                         return;
                     }
+                    ProCamera2D.Instance.AddCameraTarget(target.transform);
                     _tempTargets.Add(target);
                     if (_proCamera2DZoomToFitTargets) {
                         _proCamera2DZoomToFitTargets.enabled = true;

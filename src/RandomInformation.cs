@@ -195,7 +195,7 @@ public class RandomInformation : MonoBehaviour
                 SetPrisonerCharge(pri, "游戏开发罪");
                 return true;
             }
-            else if (pri.prisonerName == "郑晓岚")
+            else if (pri.prisonerName == "周文静")
             {
                 SetPrisonerCharge(pri, "美术设计罪");
                 return true;

@@ -200,12 +200,13 @@ public class SpriteTip : MonoBehaviour
 
 
     /// <summary>
-    /// Only alphas within 0..1 are applied. A value outside that range is dropped, not clamped, and
-    /// an unchanged value skips the color write.
+    /// An alpha outside 0..1 is clamped to that range, and an unchanged value skips the color
+    /// write.
     /// </summary>
     protected void SetSRColorAlpha(float a)
     {
-        if (a <= 1 && a >= 0 && _spriteTipSR && !_spriteTipSR.color.a.Equals(a))
+        a = Mathf.Clamp01(a);
+        if (_spriteTipSR && !_spriteTipSR.color.a.Equals(a))
         {
             Color tempColor = _spriteTipSR.color;
             tempColor.a = a;

@@ -129,8 +129,15 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
+        [SerializeField] internal Color _color = Color.white;
         public bool flipX;
+
+        // As in the engine, a destroyed renderer's colour can no longer be read or written
+        public Color color
+        {
+            get { return _destroyed ? throw new MissingReferenceException(GetType().Name) : _color; }
+            set { _color = _destroyed ? throw new MissingReferenceException(GetType().Name) : value; }
+        }
     }
 
     public class LineRenderer : Renderer

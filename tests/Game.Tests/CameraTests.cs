@@ -51,4 +51,38 @@ public class CameraTests : EngineTest
         Assert.Null(ProCamera2D.Instance.GetCameraTarget(corpse.transform));
         Assert.Equal(StateManager.PrisonerStateEnum.GROUND, pri.GetCurrentState());
     }
+
+    [Fact]
+    public void SingleKeepsTheLatestTargetMultiFollowsAllAndTheDefaultSlowMotionEnds()
+    {
+        ProCameraScript script = Scenes.Camera();
+        GameObject a = new GameObject("A"), b = new GameObject("B");
+        a.transform.position = new Vector2(2, 0);
+        b.transform.position = new Vector2(6, 0);
+        Transform camera = ProCamera2D.Instance.transform;
+
+        // SINGLE: the latest target replaces the earlier one.
+        script.AddCameraTarget(a);
+        script.AddCameraTarget(b);
+        EngineHost.Step();
+        Assert.Null(ProCamera2D.Instance.GetCameraTarget(a.transform));
+        Assert.Equal(6f, camera.position.x, 3);
+
+        // A death effect left at its default time-scale target slows time, then gives it back.
+        Scenes.Set(script, "_deathEffect", true);
+        Scenes.Set(script, "_deathProbability", 1f);
+        Scenes.Set(script, "_deathEffectTime", 1f);
+        script.StartDeathEffect(a);
+        EngineHost.Step(20);
+        Assert.True(Time.timeScale < 0.6f);
+        for (int i = 0; i < 300 && Time.timeScale != 1; i++) EngineHost.Step();
+        Assert.Equal(1f, Time.timeScale);
+
+        // MULTI: an added target joins the camera's, once however often it is added.
+        Scenes.Set(script, "_followFunctionType", ProCameraScript.followFunctionType.MULTI);
+        script.AddCameraTarget(a);
+        script.AddCameraTarget(a);
+        EngineHost.Step();
+        Assert.Equal(4f, camera.position.x, 3);
+    }
 }

@@ -28,7 +28,7 @@ public class EffectTests : EngineTest
 
         GameObject ui = new GameObject("GameText", typeof(RectTransform));
         ui.SetActive(false);
-        Scenes.UIChild("PlayerName", ui.transform).AddComponent<Text>();
+        Text playerName = Scenes.UIChild("PlayerName", ui.transform).AddComponent<Text>();
         Text dialogue = Scenes.UIChild("Dialogue", ui.transform).AddComponent<Text>();
         dialogue.text = "Old";
         GameText gameText = ui.AddComponent<GameText>();
@@ -54,6 +54,21 @@ public class EffectTests : EngineTest
         Assert.InRange(dialogue.color.a, 1f, 1.05f);
         EngineHost.Step(250);
         Assert.True(dialogue.color.a <= 0);
+
+        // A name or line asked for while another fades in follows it, a name stays once shown, and
+        // each line is shown for its full display time.
+        gameText.ChangeText(GameText.TextType.PLAYER_NAME, "Kim");
+        gameText.ChangeText(GameText.TextType.DIALOGUE, "A");
+        EngineHost.Step(10);
+        gameText.ChangeText(GameText.TextType.DIALOGUE, "B");
+        gameText.ChangeText(GameText.TextType.PLAYER_NAME, "Lee");
+        EngineHost.Step(150);
+        Assert.Equal("Lee", playerName.text);
+        Assert.Equal("B", dialogue.text);
+        gameText.ChangeText(GameText.TextType.DIALOGUE, "C");
+        EngineHost.Step(200);
+        Assert.Equal("C", dialogue.text);
+        Assert.True(dialogue.color.a >= 1);
     }
 
     [Fact]
@@ -76,7 +91,7 @@ public class EffectTests : EngineTest
 
         // Five points: the general Bernstein form (weights 1, 4, 6, 4, 1 over 16 at t = 0.5).
         EngineHost.Step();
-        Assert.Equal(10, line.numPositions);
+        Assert.Equal(11, line.numPositions);
         AssertNear(new Vector2(3, 2.5f), line.GetPosition(5));
 
         // Four points: the cubic (1, 3, 3, 1 over 8); three points: the quadratic (1, 2, 1 over 4).

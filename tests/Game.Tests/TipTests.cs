@@ -115,4 +115,12 @@ public class TipTests : EngineTest
         EngineHost.Step(30);
         Assert.Equal(0f, Shown(first).color.a);
     }
+
+    [Fact]
+    public void GuiderTipsOfAReloadedSceneAreNotReached()
+    {
+        // The second run reloads the scene, which destroys the first run's tips.
+        GuiderTipShowsOnceAndWalksTheGuideToItsPoint();
+        GuiderTipShowsOnceAndWalksTheGuideToItsPoint();
+    }
 }
