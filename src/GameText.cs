@@ -65,6 +65,9 @@ public class GameText : MonoBehaviour
                     startChangePlayerName = false;
                     newPlayerName = null;
                     hasChangedPlayerName = false;
+                    // Starts another name change as soon as this one ends, so the name keeps
+                    // cycling while the scene runs.
+                    ChangeText(TextType.PLAYER_NAME, "演示多句转换,上一帧时间：" + Time.deltaTime);
                 }
             }
         }

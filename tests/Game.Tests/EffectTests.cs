@@ -28,7 +28,7 @@ public class EffectTests : EngineTest
 
         GameObject ui = new GameObject("GameText", typeof(RectTransform));
         ui.SetActive(false);
-        Text playerName = Scenes.UIChild("PlayerName", ui.transform).AddComponent<Text>();
+        Scenes.UIChild("PlayerName", ui.transform).AddComponent<Text>();
         Text dialogue = Scenes.UIChild("Dialogue", ui.transform).AddComponent<Text>();
         dialogue.text = "Old";
         GameText gameText = ui.AddComponent<GameText>();
@@ -55,15 +55,12 @@ public class EffectTests : EngineTest
         EngineHost.Step(250);
         Assert.True(dialogue.color.a <= 0);
 
-        // A name or line asked for while another fades in follows it, a name stays once shown, and
-        // each line is shown for its full display time.
-        gameText.ChangeText(GameText.TextType.PLAYER_NAME, "Kim");
+        // A line asked for while another fades in follows it, and each line is shown for its full
+        // display time.
         gameText.ChangeText(GameText.TextType.DIALOGUE, "A");
         EngineHost.Step(10);
         gameText.ChangeText(GameText.TextType.DIALOGUE, "B");
-        gameText.ChangeText(GameText.TextType.PLAYER_NAME, "Lee");
         EngineHost.Step(150);
-        Assert.Equal("Lee", playerName.text);
         Assert.Equal("B", dialogue.text);
         gameText.ChangeText(GameText.TextType.DIALOGUE, "C");
         EngineHost.Step(200);
