@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 1: sound for game events.</summary>
+/// <summary>Sound for game events.</summary>
 public class AudioTests : EngineTest
 {
     [Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 9: breakable boxes.</summary>
+/// <summary>Breakable boxes.</summary>
 public class BoxTests : EngineTest
 {
     static void Level()

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 15: the camera.</summary>
+/// <summary>The camera.</summary>
 public class CameraTests : EngineTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 19: effects and movers.</summary>
+/// <summary>Effects and movers.</summary>
 public class EffectTests : EngineTest
 {
     [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of every test: a fresh engine stand-in, and the scene objects that most jobs need, built
+/// Base of every test: a fresh engine stand-in, and the scene objects that most tests need, built
 /// the way a scene load would build them.
 /// </summary>
 public abstract class EngineTest : IDisposable

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 17: hub life.</summary>
+/// <summary>Hub life.</summary>
 public class HubLifeTests : EngineTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 16: each prisoner's ID card, skin and the card backs; RandomName's three lists.</summary>
+/// <summary>Each prisoner's ID card, skin and the card backs; RandomName's three lists.</summary>
 public class IdentityTests : EngineTest
 {
     [Fact]

@@ -8,8 +8,8 @@ using Object = UnityEngine.Object;
 using State = TransitionScene.TransitionState;
 
 /// <summary>
-/// Jobs 2, 3, 4, 5, 7 (escape) and 21: the hub, a level, the pause menu, the loading journal and
-/// the way back. Scenes are built on SceneManager.sceneLoaded, as the start builds them.
+/// The hub, a level, the pause menu, the loading journal and the way back.
+/// Scenes are built on SceneManager.sceneLoaded, as the start builds them.
 /// </summary>
 public class LevelFlowTests : EngineTest, IDisposable
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 20: the moving path (PrisonerMovingPath, the pause menu's show-path toggle).</summary>
+/// <summary>The moving path (PrisonerMovingPath, the pause menu's show-path toggle).</summary>
 public class PrisonerMovingPathTests : EngineTest
 {
     /// <summary>Opens the pause menu, sets the path toggle as a click would, and closes the menu.</summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 12: narration from the level's XML timeline, picture mode and death narrations.</summary>
+/// <summary>Narration from the level's XML timeline, picture mode and death narrations.</summary>
 public class NarrationTests : EngineTest
 {
     private const string First = "Another morning in the cells.";

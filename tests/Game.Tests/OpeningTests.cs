@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 14: the opening.</summary>
+/// <summary>The opening.</summary>
 public class OpeningTests : EngineTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 7, the death half: spear top, corpse, death count and respawn at the door (StateManager, Corpse, StartDoor).</summary>
+/// <summary>Spear top, corpse, death count and respawn at the door (StateManager, Corpse, StartDoor).</summary>
 public class PrisonerDeathTests : EngineTest
 {
     /// <summary>A floor, the ID cards, a spear tip at x 3 and the door at x 0; the prisoner on the floor.</summary>

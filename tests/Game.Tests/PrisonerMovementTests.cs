@@ -35,7 +35,7 @@ static class PrisonerLevel
     }
 }
 
-/// <summary>Job 6: moving the prisoner (Control and its variants, Prisoner, StateManager).</summary>
+/// <summary>Moving the prisoner (Control and its variants, Prisoner, StateManager).</summary>
 public class PrisonerMovementTests : EngineTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 13: prologue checkpoints.</summary>
+/// <summary>Prologue checkpoints.</summary>
 public class PrologueTests : EngineTest
 {
     static void AssertAt(float x, float y, Component c)

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 8: rewinding time (TimeManager, the time logs, Control's Space, IceSpike).</summary>
+/// <summary>Rewinding time (TimeManager, the time logs, Control's Space, IceSpike).</summary>
 public class RewindTests : EngineTest
 {
     /// <summary>Level S1-1 with its narration, a breakable box, an ice spike and its trigger, and a prisoner on the floor.</summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 11: spears (SpearSpawner, Spear); the ice spike's trigger drop is shown in RewindTests.</summary>
+/// <summary>Spears (SpearSpawner, Spear); the ice spike's trigger drop is shown in RewindTests.</summary>
 public class PrisonerSpearTests : EngineTest
 {
     /// <summary>A right-pointing spear: its collider on the front half, "SpearBack" 1 behind its centre.</summary>

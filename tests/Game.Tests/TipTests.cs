@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 18: tips and the guide.</summary>
+/// <summary>Tips and the guide.</summary>
 public class TipTests : EngineTest
 {
     static T Tip<T>(float x, Sprite sprite) where T : SpriteTip

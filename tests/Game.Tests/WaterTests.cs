@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 10: water (FakeLiquid, Prisoner.EnterWater/ExitWater, oxygen, DeadBodyPostman, PS_Breath, WaterParticle).</summary>
+/// <summary>Water (FakeLiquid, Prisoner.EnterWater/ExitWater, oxygen, DeadBodyPostman, PS_Breath, WaterParticle).</summary>
 public class PrisonerWaterTests : EngineTest
 {
     /// <summary>A floor, water from x 3 to 9 and the door at x 0 with a prisoner that breathes (PS_Breath).</summary>
