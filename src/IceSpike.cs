@@ -224,12 +224,12 @@ public class IceSpike:TransformTimeLog
             var tempCorpse=collision2D.gameObject.GetComponent<Corpse>();
             if(tempCorpse)
             {
-                CollsionWithCorpse(tempCorpse);
+                CollisionWithCorpse(tempCorpse);
             }
         }
     }
 
-    void CollsionWithCorpse(Corpse corpse)
+    void CollisionWithCorpse(Corpse corpse)
     {
         var tempRigidbody2D=corpse.rigidbody2D;
         // Each corpse body gets only one pair of joints.

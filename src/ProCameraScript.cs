@@ -221,8 +221,8 @@ public class ProCameraScript : MonoBehaviour {
         if (_deathEffect) {
             // With _deathProbability 0.2 the effect runs on about one death in five; at 0 it never
             // runs and at 1 it always does.
-            float ramdon = Random.Range(0f, 1f);
-            if (ramdon >= _deathProbability) {
+            float random = Random.Range(0f, 1f);
+            if (random >= _deathProbability) {
                 return;
             }
             //删除当前所有目标

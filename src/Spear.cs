@@ -262,12 +262,12 @@ public class Spear:TransformTimeLog
             var tempCorpse=collision2D.gameObject.GetComponent<Corpse>();
             if(tempCorpse)
             {
-                CollsionWithCorpse(tempCorpse);
+                CollisionWithCorpse(tempCorpse);
             }
         }
     }
 
-    void CollsionWithCorpse(Corpse corpse)
+    void CollisionWithCorpse(Corpse corpse)
     {
         var tempRigidbody2D=corpse.rigidbody2D;
         // Each corpse body gets only one pair of joints.

@@ -22,7 +22,7 @@ public class SpriteFlash : MonoBehaviour {
     private Vector3 initPosition, initScale;
 
     void Awake () {
-        InitComponet();
+        InitComponent();
         InitTransform();
 
         // Either entry path ends in the same endless fade-out/fade-in cycle.
@@ -37,7 +37,7 @@ public class SpriteFlash : MonoBehaviour {
 
     }
 
-    void InitComponet () {
+    void InitComponent () {
         _sprite = gameObject.GetComponent<SpriteRenderer>();
     }
 
