@@ -464,12 +464,12 @@ public class AudioSystem : MonoBehaviour {
             _sfxVolume = sfxV;
             // Updates every live source in loaded scenes, including per-object sources created
             // earlier; sources created later pick up the stored volume when played.
-            AudioSource[] GO = FindObjectsOfType<AudioSource>();
-            for(int i = 0; i < GO.Length; i++){
+            AudioSource[] audioSources = FindObjectsOfType<AudioSource>();
+            for(int i = 0; i < audioSources.Length; i++){
                 // Matches the name given in PlayBGM, so renaming either place breaks the split
                 // between music and effect volume.
-                if(GO[i].gameObject.name != "BGM"){ // 背景音乐单独使用bgm音量，其余音源设置为音效音量
-                    GO[i].volume = _sfxVolume;
+                if(audioSources[i].gameObject.name != "BGM"){ // 背景音乐单独使用bgm音量，其余音源设置为音效音量
+                    audioSources[i].volume = _sfxVolume;
                 }
             }
             // Covers the UI source even if the scene search above did not reach it.

@@ -154,19 +154,19 @@ public class Bezier : MonoBehaviour {
     /// <param name="n"></param>
     /// <returns>C(m,n)的计算结果</returns>
     int Combination(int m, int n) {
-        int a = 1;
-        int b = 1;
-        int c = 1;
+        int mFactorial = 1;
+        int nFactorial = 1;
+        int mMinusNFactorial = 1;
 
         for (int i = m; i > 1; i--) {
-            a = a * i;
+            mFactorial = mFactorial * i;
         }
         for (int i = n; i > 1; i--) {
-            b = b * i;
+            nFactorial = nFactorial * i;
         }
         for (int i = m - n; i > 1; i--) {
-            c = c * i;
+            mMinusNFactorial = mMinusNFactorial * i;
         }
-        return (a / (b * c));
+        return (mFactorial / (nFactorial * mMinusNFactorial));
     }
 }

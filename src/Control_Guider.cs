@@ -26,8 +26,8 @@ public class Control_Guider : Control
     protected override void FixedUpdate()
     {
         float h = 0f;
-        float posX = _guider.transform.position.x;
-        float lastPosX = _guider.transform.position.x;
+        float targetPosX = _guider.transform.position.x;
+        float currPosX = _guider.transform.position.x;
 
         switch (_guiderBehavior)
         {
@@ -35,21 +35,21 @@ public class Control_Guider : Control
                 h = 0;
                 break;
             case GuiderBehavior.MOVE:
-                posX = _targetX;
+                targetPosX = _targetX;
                 break;
 
             default:
                 break;
         }
 
-        float diff = Mathf.Abs(posX - lastPosX);
+        float diff = Mathf.Abs(targetPosX - currPosX);
         if (diff <= 0.01f)
         {
             SwitchBehavior(GuiderBehavior.IDLE);
         }
         else
         {
-            h = (posX > lastPosX) ? 1 : -1;
+            h = (targetPosX > currPosX) ? 1 : -1;
         }
 
         _guider.Move(h);

@@ -142,9 +142,9 @@ public class DestroyBox : Box {
         }
         // 多次进入方法时触发，无需更改
         if (animator.GetCurrentAnimatorStateInfo(0).IsName("DestroyBox")) {
-            var temp = animator.GetCurrentAnimatorStateInfo(0).length;
-            if (_destroyTime != temp) {
-                _destroyTime = temp;
+            var stateLength = animator.GetCurrentAnimatorStateInfo(0).length;
+            if (_destroyTime != stateLength) {
+                _destroyTime = stateLength;
             }
         }
 

@@ -284,9 +284,9 @@ public class IceSpike:TransformTimeLog
 
         for(int i=1;i<contactPoints.Length;i++)
         {
-            var temp=contactPoints[i].point;
+            var contactPoint=contactPoints[i].point;
 
-            wallPos=new Vector2((temp.x+wallPos.x)/2,(temp.y+wallPos.y)/2);
+            wallPos=new Vector2((contactPoint.x+wallPos.x)/2,(contactPoint.y+wallPos.y)/2);
         }
 
         _wallPosList.Add(wallPos);

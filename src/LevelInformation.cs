@@ -108,47 +108,47 @@ public class LevelInformation
         XmlNodeList levelInfoNode = xdLevelInfo.SelectSingleNode("LevelInformation").ChildNodes;
         for (int i = 0; i < levelInfoNode.Count; i++)
         {
-            XmlNodeList levelNameNode = levelInfoNode[i].ChildNodes;
-            for (int j = 0; j < levelNameNode.Count; j++)
+            XmlNodeList levelFieldNodes = levelInfoNode[i].ChildNodes;
+            for (int j = 0; j < levelFieldNodes.Count; j++)
             {
-                if (levelNameNode[j].Name == "LevelName")
+                if (levelFieldNodes[j].Name == "LevelName")
                 {
                     // The break skips the rest of a non-matching entry, so LevelName must come
                     // before the other fields or they are read from the wrong level.
-                    if (levelNameNode[j].InnerText != _levelName)
+                    if (levelFieldNodes[j].InnerText != _levelName)
                     {
                         break;
                     }
                 }
 
-                if (levelNameNode[j].Name == "LevelIntro")
+                if (levelFieldNodes[j].Name == "LevelIntro")
                 {
-                    _levelIntro = levelNameNode[j].InnerText;
+                    _levelIntro = levelFieldNodes[j].InnerText;
                 }
 
-                if (levelNameNode[j].Name == "TargetCount")
+                if (levelFieldNodes[j].Name == "TargetCount")
                 {
                     // int.Parse throws on non-numeric text, which aborts the constructor.
-                    _targetCount = int.Parse(levelNameNode[j].InnerText);
+                    _targetCount = int.Parse(levelFieldNodes[j].InnerText);
                 }
 
-                if (levelNameNode[j].Name == "NextLevel")
+                if (levelFieldNodes[j].Name == "NextLevel")
                 {
-                    _nextLevelName = levelNameNode[j].InnerText;
+                    _nextLevelName = levelFieldNodes[j].InnerText;
                 }
 
-                if (levelNameNode[j].Name == "ExtraTargetType")
+                if (levelFieldNodes[j].Name == "ExtraTargetType")
                 {
                     _extraTargetType = ExtraTargetType.NONE;
                     // Walks the enum from NONE upward until its name equals the XML text, so the
                     // text must match a member name exactly and with the same case.
-                    while (_extraTargetType.ToString() != levelNameNode[j].InnerText)
+                    while (_extraTargetType.ToString() != levelFieldNodes[j].InnerText)
                     {
                         // GET_HIDING_ITEM is the last member, so reaching it without a match means
                         // the text is unknown and the value falls back to NONE.
                         if(_extraTargetType == ExtraTargetType.GET_HIDING_ITEM)
                         {
-                            Debug.Log("Error! Can find " + levelNameNode[j].InnerText);
+                            Debug.Log("Error! Can find " + levelFieldNodes[j].InnerText);
                             _extraTargetType = ExtraTargetType.NONE;
                             break;
                         }
@@ -159,9 +159,9 @@ public class LevelInformation
                     }
                 }
 
-                if (levelNameNode[j].Name == "ExtraTargetCount")
+                if (levelFieldNodes[j].Name == "ExtraTargetCount")
                 {
-                    _extraTargetCount = int.Parse(levelNameNode[j].InnerText);
+                    _extraTargetCount = int.Parse(levelFieldNodes[j].InnerText);
                     // ExtraTargetCount ends the entry, so any field written after it in the same
                     // entry is ignored.
                     break;

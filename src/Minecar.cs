@@ -49,17 +49,17 @@ public class Minecar : MonoBehaviour
     /// 每帧更新速度
     /// </summary>
     private void SpeedFixUpdate() {
-        float tempAngle = _hingeJoint2D.jointAngle;
-        if (!tempAngle.Equals(_preAngle)) {
+        float currAngle = _hingeJoint2D.jointAngle;
+        if (!currAngle.Equals(_preAngle)) {
             // The absolute value means the car moves right whichever way the rope swings. Example:
             // a 5 degree change in one step with coefficient 0.1 gives speed 0.5.
-            float angleDistance = Mathf.Abs(tempAngle - _preAngle);
+            float angleDistance = Mathf.Abs(currAngle - _preAngle);
             _speed = angleDistance * _angleCoefficient;
         }
         else {
             _speed = 0f;
         }
-        _preAngle = tempAngle;
+        _preAngle = currAngle;
     }
 
     /// <summary>
