@@ -66,7 +66,7 @@ public class Bezier : MonoBehaviour {
         // 最终位置
         for (int i = 0; i <= _segmentNum; i++) {
             // 每次绘制循环，获取当前的插值数（插值：两个数之间等距的n个数）
-            float t = (float)i / (float)_segmentNum;
+            float t = (float)i / _segmentNum;
             Vector2 pixel = new Vector2();
             // 三个点的情况
             if (_controlPoints.Count == 3) {
@@ -102,11 +102,9 @@ public class Bezier : MonoBehaviour {
     /// <param name="p2">达到的控制点3</param>
     /// <returns>最终计算出来的某一个点的坐标</returns>
     Vector2 CalculateBezierPoint(float t, Vector2 p0, Vector2 p1, Vector2 p2) {
-        Vector2 finPos = new Vector2();
         // Quadratic Bezier: (1-t)^2 p0 + 2(1-t)t p1 + t^2 p2; at t = 0.5 weights are 0.25, 0.5,
         // 0.25.
-        finPos = Mathf.Pow(1 - t, 2) * p0 + 2 * (1 - t) * t * p1 + Mathf.Pow(t, 2) * p2;
-        return finPos;
+        return Mathf.Pow(1 - t, 2) * p0 + 2 * (1 - t) * t * p1 + Mathf.Pow(t, 2) * p2;
     }
 
     /// <summary>
@@ -120,12 +118,9 @@ public class Bezier : MonoBehaviour {
     /// <param name="p3">达到的控制点4</param>
     /// <returns>最终计算出来的某一个点的坐标</returns>
     Vector2 CalculateBezierPoint(float t, Vector2 p0, Vector2 p1, Vector2 p2, Vector2 p3) {
-        Vector2 finPos = new Vector2();
-
         // Cubic Bezier weights (1-t)^3, 3(1-t)^2 t, 3(1-t)t^2, t^3; at t = 0.5 they are 0.125,
         // 0.375, 0.375, 0.125.
-        finPos = Mathf.Pow(1 - t, 3) * p0 + 3 * Mathf.Pow(1 - t, 2) * t * p1 + 3 * (1 - t) * Mathf.Pow(t, 2) * p2 + Mathf.Pow(t, 3) * p3;
-        return finPos;
+        return Mathf.Pow(1 - t, 3) * p0 + 3 * Mathf.Pow(1 - t, 2) * t * p1 + 3 * (1 - t) * Mathf.Pow(t, 2) * p2 + Mathf.Pow(t, 3) * p3;
     }
 
     /// <summary>

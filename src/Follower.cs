@@ -288,9 +288,8 @@ public class Follower : MonoBehaviour
         // its right edge on ground reads as airborne.
         Vector2 boxPos = _collider.bounds.min; //检测盒位置(左下角）
 
-        RaycastHit2D ray = Physics2D.Raycast(boxPos, Vector2.down, 0.1f, _whatIsGround.value);
         // The hit converts to bool, true only when ground in _whatIsGround lies within 0.1 below.
-        return ray;
+        return Physics2D.Raycast(boxPos, Vector2.down, 0.1f, _whatIsGround.value);
     }
 
     //预备跳跃

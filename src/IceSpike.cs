@@ -235,7 +235,7 @@ public class IceSpike:TransformTimeLog
         // Each corpse body gets only one pair of joints.
         for(int i=0;i<_sliderJoint2Ds.Count;i++)
         {
-            if((_sliderJoint2Ds[i] as Joint2D).connectedBody==tempRigidbody2D)
+            if(_sliderJoint2Ds[i].connectedBody==tempRigidbody2D)
             {
                 return;
             }
@@ -331,7 +331,7 @@ public class IceSpike:TransformTimeLog
         {
             for(int i=0;i<_sliderJoint2Ds.Count;i++)
             {
-                if((_sliderJoint2Ds[i] as Joint2D).connectedBody==rigidbody2D)
+                if(_sliderJoint2Ds[i].connectedBody==rigidbody2D)
                 {
                     return true;
                 }

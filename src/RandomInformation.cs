@@ -65,11 +65,11 @@ public class RandomInformation : MonoBehaviour
         foreach (XmlNode n in names)
         {
             XmlElement xe = (XmlElement)n;
-            if (xe.GetAttribute("type").ToString() == "LastName")
+            if (xe.GetAttribute("type") == "LastName")
             {
                 foreach (XmlElement xes in xe)
                 {
-                    subNameList.Add(xes.GetAttribute("content").ToString());
+                    subNameList.Add(xes.GetAttribute("content"));
                 }
             }
 
@@ -138,17 +138,16 @@ public class RandomInformation : MonoBehaviour
         foreach (XmlNode n in names)
         {
             XmlElement xe = (XmlElement)n;
-            if (xe.GetAttribute("type").ToString() == "ChargeName")
+            if (xe.GetAttribute("type") == "ChargeName")
             {
                 foreach (XmlElement xes in xe)
                 {
-                    subChargeList.Add(xes.GetAttribute("content").ToString());
+                    subChargeList.Add(xes.GetAttribute("content"));
                 }
             }
         }
 
-        string chargeName = subChargeList[Random.Range(0, subChargeList.Count)];
-        return chargeName;
+        return subChargeList[Random.Range(0, subChargeList.Count)];
     }
 
     /// <summary>
@@ -212,8 +211,7 @@ public class RandomInformation : MonoBehaviour
     
     bool SetPrisonerCharge(Prisoner pri)
     {
-        string charge = GetRandomCharge();
-        return SetPrisonerCharge(pri, charge);
+        return SetPrisonerCharge(pri, GetRandomCharge());
     }
 
     /// <summary>

@@ -273,7 +273,7 @@ public class Spear:TransformTimeLog
         // Each corpse body gets only one pair of joints.
         for(int i=0;i<_sliderJoint2Ds.Count;i++)
         {
-            if((_sliderJoint2Ds[i] as Joint2D).connectedBody==tempRigidbody2D)
+            if(_sliderJoint2Ds[i].connectedBody==tempRigidbody2D)
             {
                 return;
             }
