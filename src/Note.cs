@@ -214,7 +214,7 @@ public class Note : MonoBehaviour
         {
             // Up and down move between the three sections in enum order, PARTNER is 0 and
             // COLLECTION is 2, with no wrap, and always open at page 0.
-            if (((int)_notePart) != 0)
+            if (_notePart != NotePart.PARTNER)
             {
                 ShowPhoto(_notePart = (NotePart)((int)_notePart - 1), 0);
             }
@@ -222,7 +222,7 @@ public class Note : MonoBehaviour
         
         if (Input.GetKeyDown(KeyCode.DownArrow) || Input.GetKeyDown(KeyCode.S))
         {
-            if (((int)_notePart) != 2)
+            if (_notePart != NotePart.COLLECTION)
             {
                 ShowPhoto(_notePart = (NotePart)((int)_notePart + 1), 0);
             }
