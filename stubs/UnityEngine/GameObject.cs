@@ -22,10 +22,10 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, false, true) { }
+        public GameObject(string name) : this(name, false) { }
 
         public GameObject(string name, params Type[] components)
-            : this(name, components.Contains(typeof(RectTransform)), true)
+            : this(name, components.Contains(typeof(RectTransform)))
         {
             foreach (Type t in components)
             {
@@ -33,7 +33,7 @@ namespace UnityEngine
             }
         }
 
-        internal GameObject(string name, bool rect, bool register)
+        internal GameObject(string name, bool rect)
         {
             _name = name;
             _transform = rect ? new RectTransform() : new Transform();

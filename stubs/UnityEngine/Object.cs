@@ -115,7 +115,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<object, object> map)
         {
-            GameObject clone = new GameObject(source.name, source.transform is RectTransform, false);
+            GameObject clone = new GameObject(source.name, source.transform is RectTransform);
             map[source] = clone;
             clone._activeSelf = source._activeSelf;
             clone.layer = source.layer;

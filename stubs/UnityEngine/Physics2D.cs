@@ -343,11 +343,11 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rbB = b.attachedRigidbody;
-                    if (ra != null && ra == rbB) continue;
+                    Rigidbody2D rbA = a.attachedRigidbody, rbB = b.attachedRigidbody;
+                    if (rbA != null && rbA == rbB) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
-                    if (trigger ? (ra == null && rbB == null) : (!Moves(ra) && !Moves(rbB))) continue;
-                    if (!trigger && (_ignored.Contains((a, b)) || Jointed(ra, rbB))) continue;
+                    if (trigger ? (rbA == null && rbB == null) : (!Moves(rbA) && !Moves(rbB))) continue;
+                    if (!trigger && (_ignored.Contains((a, b)) || Jointed(rbA, rbB))) continue;
                     if (Touching(a.bounds, b.bounds, trigger ? 0f : ContactSkin)) now[(a, b)] = trigger;
                 }
             }
